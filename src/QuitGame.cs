@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class QuitGame : MonoBehaviour
+{
+    // Fungsi untuk menutup game
+    public void Quit()
+    {
+        // Menutup game
+        Application.Quit();
+    }
+}

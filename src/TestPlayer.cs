@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class TestPlayer : MonoBehaviour
+{
+
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
