@@ -38,6 +38,7 @@ public class BillboardUIManager : MonoBehaviour
             KeyInformation keyInformation = keyBillboardUIInstance.GetComponent<KeyInformation>();
             keyInformation.key = key;
             keyInformation._text = text;
+            keyInformation.UpdateText();
 
             // Get the CanvasGroup component to manage dissolving
             canvasGroup = keyBillboardUIInstance.GetComponent<CanvasGroup>();

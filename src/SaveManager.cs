@@ -1,6 +1,6 @@
 /*
- * Writes the player position and checkpoint as six PlayerPrefs floats, one key per axis, plus a
- * tag and an object name as strings.
+ * Writes the player position and checkpoint as six PlayerPrefs floats, one key per axis, the
+ * holding and lifting state as ints (1 or 0), plus a tag and an object name as strings.
  */
 using UnityEngine;
 
@@ -17,6 +17,9 @@ public class SaveManager : MonoBehaviour
         PlayerPrefs.SetFloat("Checkpoint_X", checkPoint.x);
         PlayerPrefs.SetFloat("Checkpoint_Y", checkPoint.y);
         PlayerPrefs.SetFloat("Checkpoint_Z", checkPoint.z);
+
+        PlayerPrefs.SetInt("IsHolding", isHoldingObject ? 1 : 0);
+        PlayerPrefs.SetInt("IsLifting", isLifting ? 1 : 0);
 
         PlayerPrefs.SetString("TagObject", tag);
         PlayerPrefs.SetString("NameObject", nameObject);

@@ -1,0 +1,168 @@
+// Stand-in for the render pipeline's Volume, VolumeProfile and volume parameters (values only).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.Rendering
+{
+    public class Volume : Behaviour
+    {
+        public VolumeProfile sharedProfile;
+        VolumeProfile instance;
+
+        // This volume's own copy of sharedProfile, made on first access (as the engine does).
+        public VolumeProfile profile
+        {
+            get
+            {
+                if (instance == null && sharedProfile != null)
+                {
+                    instance = sharedProfile.Copy();
+                }
+                return instance;
+            }
+            set => instance = value;
+        }
+    }
+
+    public class VolumeProfile : ScriptableObject
+    {
+        public List<VolumeComponent> components = new List<VolumeComponent>();
+
+        public T Add<T>(bool overrides = false) where T : VolumeComponent, new()
+        {
+            var c = new T();
+            if (overrides)
+            {
+                foreach (VolumeParameter p in c.Parameters())
+                {
+                    p.overrideState = true;
+                }
+            }
+            components.Add(c);
+            return c;
+        }
+
+        public bool Has<T>() where T : VolumeComponent => TryGet(out T _);
+
+        public bool TryGet<T>(out T component) where T : VolumeComponent
+        {
+            foreach (VolumeComponent c in components)
+            {
+                if (c is T t)
+                {
+                    component = t;
+                    return true;
+                }
+            }
+            component = null;
+            return false;
+        }
+
+        internal VolumeProfile Copy()
+        {
+            var p = new VolumeProfile { name = name + "(Clone)" };
+            foreach (VolumeComponent c in components)
+            {
+                p.components.Add(c.Copy());
+            }
+            return p;
+        }
+    }
+
+    public class VolumeComponent : ScriptableObject
+    {
+        public bool active = true;
+
+        IEnumerable<FieldInfo> Fields()
+        {
+            for (Type t = GetType(); t != typeof(ScriptableObject); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                {
+                    yield return f;
+                }
+            }
+        }
+
+        internal IEnumerable<VolumeParameter> Parameters()
+        {
+            foreach (FieldInfo f in Fields())
+            {
+                if (f.GetValue(this) is VolumeParameter p)
+                {
+                    yield return p;
+                }
+            }
+        }
+
+        // A copy whose parameters are copies too.
+        internal VolumeComponent Copy()
+        {
+            var c = (VolumeComponent)Activator.CreateInstance(GetType());
+            c.name = name;
+            foreach (FieldInfo f in Fields())
+            {
+                object v = f.GetValue(this);
+                f.SetValue(c, v is VolumeParameter p ? p.Copy() : v);
+            }
+            return c;
+        }
+    }
+
+    public abstract class VolumeParameter
+    {
+        public bool overrideState;
+
+        internal VolumeParameter Copy() => (VolumeParameter)MemberwiseClone();
+    }
+
+    public class VolumeParameter<T> : VolumeParameter
+    {
+        protected T m_Value;
+
+        public VolumeParameter(T value = default, bool overrideState = false)
+        {
+            m_Value = value;
+            this.overrideState = overrideState;
+        }
+
+        public virtual T value
+        {
+            get => m_Value;
+            set => m_Value = value;
+        }
+
+        public void Override(T x)
+        {
+            overrideState = true;
+            value = x;
+        }
+
+        public static implicit operator T(VolumeParameter<T> p) => p.value;
+    }
+
+    public class FloatParameter : VolumeParameter<float>
+    {
+        public FloatParameter(float value, bool overrideState = false) : base(value, overrideState)
+        {
+        }
+    }
+
+    // Never below min.
+    public class MinFloatParameter : FloatParameter
+    {
+        public float min;
+
+        public MinFloatParameter(float value, float min, bool overrideState = false) : base(value, overrideState)
+        {
+            this.min = min;
+        }
+
+        public override float value
+        {
+            get => m_Value;
+            set => m_Value = Mathf.Max(value, min);
+        }
+    }
+}
