@@ -79,19 +79,14 @@ namespace UnityEngine
                     return;
                 }
                 enabledFlag = value;
-                OnEnabledChanged();
                 if (awoken && gameObject.activeInHierarchy)
                 {
-                    Simulation.SendTo(this, value ? "OnEnable" : "OnDisable", null, true);
+                    Simulation.SendTo(this, value ? "OnEnable" : "OnDisable", null, false);
                 }
             }
         }
 
         public bool isActiveAndEnabled => enabled && gameObject != null && gameObject.activeInHierarchy;
-
-        protected internal virtual void OnEnabledChanged()
-        {
-        }
     }
 
     public class MonoBehaviour : Behaviour

@@ -60,6 +60,7 @@ namespace UnityEngine
             Physics.ResetState();
             DG.Tweening.DOTween.ResetState();
             InputSystem.InputSystem.ResetState();
+            EventSystems.EventSystem.ResetState();
             SynchronizationContext.SetSynchronizationContext(context);
             RunInitializeOnLoadMethods();
         }
@@ -415,6 +416,18 @@ namespace UnityEngine
             Input.Scroll(amount);
         }
 
+        // Moves the pointer over target (null: over nothing), sending pointer enter and exit.
+        public static void Hover(GameObject target)
+        {
+            EventSystems.EventSystem.Hover(target);
+        }
+
+        // Clicks target as the pointer would; tells whether a handler took it.
+        public static bool Click(GameObject target)
+        {
+            return EventSystems.EventSystem.Click(target);
+        }
+
         internal static void RequestQuit()
         {
             QuitRequested = true;
@@ -693,7 +706,10 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    f.SetValue(to, MapValue(f.GetValue(from), map));
+                    if (!f.IsNotSerialized)
+                    {
+                        f.SetValue(to, MapValue(f.GetValue(from), map));
+                    }
                 }
             }
         }
