@@ -20,7 +20,7 @@ public class ObjectFader : MonoBehaviour
         {
             rend = GetComponentInChildren<Renderer>();
         }
-        if (rend != null)
+        if (rend != null && rend.material != null)
         {
             material = rend.material;
             originalOpacity = material.color.a;

@@ -65,7 +65,13 @@ public class ProjectileThrow : MonoBehaviour
 
         Predictor.SetTrajectoryVisible(false);
         lastAimFrame = -10;
-        GetComponent<PlayerMovement>().ThrowBox();
+
+        // The lift ends with the throw
+        PlayerMovement player = GetComponent<PlayerMovement>();
+        if (player != null)
+        {
+            player.ThrowBox();
+        }
     }
 
     // An aim that was not going on last frame starts again from the player's facing
