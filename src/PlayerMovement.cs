@@ -654,6 +654,7 @@ public class PlayerMovement : MonoBehaviour
         {
             yield return new WaitForSeconds(1);
             staticRB = false;
+            isHoldingObject = false;
             _currentBox.transform.Find("TriggerRange").GetComponent<BoxInteractionUI>().SpawnKey();
             storeCube.GetComponent<CubeBehavior>()?.ReleaseCube();
             removeOutline(_currentBox);
