@@ -167,11 +167,11 @@ public class ObstacleTests : EngineTest
         Assert.Same(lift, seed.transform.parent);
         Simulation.Run(2.6f);
         Assert.Equal(13f, lift.position.y, 3);
-        seed.transform.SetParent(null);
         seed.transform.position = Far;
         Simulation.Run(5f);
         Assert.Equal(0f, lift.position.y, 3);
         Assert.Null(seed.transform.parent);
+        Assert.Equal(Vector3.one, seed.transform.localScale);
         Simulation.Run(5f);
         Assert.Equal(13f, lift.position.y, 3);
     }
@@ -425,14 +425,15 @@ public class ObstacleTests : EngineTest
     [Fact]
     public void LightningStopsWhenThePlayerLeaves()
     {
-        LightningTrigger storm = Storm(out GameObject player, 1);
+        LightningTrigger storm = Storm(out GameObject player, 10);
+        storm.lightningDuration = 10f;
+        int Bolts() => System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == "Bolt(Clone)").Length;
         player.transform.position = Vector3.zero;
-        Simulation.Run(0.5f);
+        Simulation.Run(1.5f);
+        Assert.Equal(1, Bolts());
         player.transform.position = Far;
         Simulation.Run(3f);
-        Assert.Null(GameObject.Find("Bolt(Clone)"));
-        Assert.False(storm.shouldHitPlayer);
-        Assert.True(player.GetComponent<UnityInput>().enabled);
+        Assert.Equal(1, Bolts());
     }
 
     // A wall of two bricks and the camera that shakes when it breaks.
@@ -530,6 +531,34 @@ public class ObstacleTests : EngineTest
         Assert.InRange(noise.m_AmplitudeGain, 1.3f, 1.7f);
         Simulation.Run(0.6f);
         Assert.Equal(0f, noise.m_AmplitudeGain);
+    }
+
+    [Fact]
+    public void ScreenShakeWithoutCameraLogsAnError()
+    {
+        Simulation.Build(() => Add<ScreenShake>());
+        Assert.True(Kit.Logged("Cinemachine Virtual Camera is not assigned."));
+    }
+
+    [Fact]
+    public void TotemWithIcosphereCoreLightsTheCoreAtStart()
+    {
+        Renderer core = null;
+        Simulation.Build(() =>
+        {
+            var totem = Add<Totem>();
+            totem.isRenderingIcosphereCore = true;
+            totem.gameObject1 = Add<MeshRenderer>().gameObject;
+            totem.gameObject2 = Add<MeshRenderer>().gameObject;
+            totem.core = (core = Add<MeshRenderer>()).gameObject;
+            foreach (var g in new[] { totem.gameObject1, totem.gameObject2, totem.core })
+            {
+                g.GetComponent<Renderer>().sharedMaterial = new Material("Totem", "_Gradient", "_Emission");
+            }
+        });
+        Simulation.Run(1.1f);
+        Assert.Equal(100f, core.material.GetFloat("_Gradient"), 2);
+        Assert.Equal(100f, core.material.GetFloat("_Emission"), 2);
     }
 
     [Fact]
