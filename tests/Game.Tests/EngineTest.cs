@@ -1,4 +1,4 @@
-using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +21,15 @@ public abstract class EngineTest
         }
         return go.AddComponent<T>();
     }
+
+    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    // Sets or reads a private serialized field, as the scene file would fill it.
+    public static void Set(object target, string field, object value) => target.GetType().GetField(field, Any).SetValue(target, value);
+
+    public static T Get<T>(object target, string field) => (T)target.GetType().GetField(field, Any).GetValue(target);
+
+    public static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 
     protected static void Tap(KeyCode key)
     {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -9,19 +8,12 @@ using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 using Xunit;
+using static EngineTest;
 using static MenusKit;
 
 // Helpers shared by the menu, scene and sound tests.
 static class MenusKit
 {
-    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    public static void Set(object target, string field, object value) => target.GetType().GetField(field, Any).SetValue(target, value);
-
-    public static T Get<T>(object target, string field) => (T)target.GetType().GetField(field, Any).GetValue(target);
-
-    public static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
-
     public static T Ui<T>(string name) where T : Component
     {
         var go = new GameObject(name, typeof(RectTransform));

@@ -338,7 +338,7 @@ public class ObstacleTests : EngineTest
         Simulation.RunUntil(() => body.velocity.y < 0f, 3f);
         Assert.True(Simulation.RunUntil(() => body.velocity.y > 5f, 5f));
         Assert.Equal(9f, body.velocity.y, 3);
-        Kit.Set(player, "_isGrounded", true);
+        Set(player, "_isGrounded", true);
         Simulation.RunUntil(() => body.velocity.y < 0f, 3f);
         Assert.True(Simulation.RunUntil(() => body.velocity.y > 5f, 5f));
         Assert.Equal(10f, body.velocity.y, 3);
@@ -376,10 +376,10 @@ public class ObstacleTests : EngineTest
         Simulation.Step();
         player.transform.position = Vector3.zero;
         Simulation.Step();
-        Assert.Equal(new Vector3(0, 0, 2), Kit.Get<Vector3>(player, "windForce"));
+        Assert.Equal(new Vector3(0, 0, 2), Get<Vector3>(player, "windForce"));
         player.transform.position = Far;
         Simulation.Step();
-        Assert.Equal(Vector3.zero, Kit.Get<Vector3>(player, "windForce"));
+        Assert.Equal(Vector3.zero, Get<Vector3>(player, "windForce"));
     }
 
     // A storm zone around a player that has a PlayerInput.

@@ -1,9 +1,9 @@
-using System.Reflection;
 using Cinemachine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
+using static EngineTest;
 
 // The level as its scene holds it: GameManager, camera, HUD, arrow, ground and the wired player.
 public sealed class PlayerScene
@@ -16,21 +16,6 @@ public sealed class PlayerScene
     public NavigatorArrowLocator Arrow;
     public GameObject Seed, Prompt, HitMarker;
     public Canvas Canvas;
-
-    public static void Set(object obj, string field, object value)
-    {
-        obj.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(obj, value);
-    }
-
-    public static T Get<T>(object obj, string field)
-    {
-        return (T)obj.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(obj);
-    }
-
-    static AudioClip Clip(string name, float seconds)
-    {
-        return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
-    }
 
     public static GameObject Solid(string name, Vector3 at, Vector3 size, string tag = null, int layer = 0)
     {

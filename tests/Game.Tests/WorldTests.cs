@@ -1,20 +1,9 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Scene pieces the world, obstacle and tutorial tests share.
 static class Kit
 {
-    public static void Set(object obj, string field, object value)
-    {
-        obj.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(obj, value);
-    }
-
-    public static T Get<T>(object obj, string field)
-    {
-        return (T)obj.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(obj);
-    }
-
     public static void Near(Vector3 expected, Vector3 actual)
     {
         Assert.True((expected - actual).magnitude < 0.01f, $"expected {expected}, got {actual}");
