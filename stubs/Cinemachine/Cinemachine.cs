@@ -11,16 +11,11 @@ namespace Cinemachine
     public class CinemachineBasicMultiChannelPerlin : CinemachineComponentBase
     {
         public float m_AmplitudeGain = 1f;
-        public float m_FrequencyGain = 1f;
     }
 
     // Pipeline components live on the virtual camera's own object.
     public class CinemachineVirtualCamera : MonoBehaviour
     {
-        public int m_Priority = 10;
-        public Transform m_Follow;
-        public Transform m_LookAt;
-
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase
         {
             return GetComponent<T>();

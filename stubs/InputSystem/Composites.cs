@@ -107,11 +107,8 @@ namespace UnityEngine.InputSystem.Utilities
 {
     public sealed class DisplayStringFormatAttribute : Attribute
     {
-        public string formatString { get; set; }
-
         public DisplayStringFormatAttribute(string formatString)
         {
-            this.formatString = formatString;
         }
     }
 

@@ -208,7 +208,7 @@ namespace UnityEngine.InputSystem
         {
             if (handlers == null)
                 return;
-            var context = new CallbackContext(this, phase, _value);
+            var context = new CallbackContext(phase, _value);
             foreach (Action<CallbackContext> handler in handlers.GetInvocationList())
             {
                 try
@@ -228,16 +228,13 @@ namespace UnityEngine.InputSystem
         {
             readonly object _value;
 
-            internal CallbackContext(InputAction action, InputActionPhase phase, object value)
+            internal CallbackContext(InputActionPhase phase, object value)
             {
-                this.action = action;
                 this.phase = phase;
                 _value = value;
             }
 
-            public InputAction action { get; }
             public InputActionPhase phase { get; }
-            public bool started => phase == InputActionPhase.Started;
             public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
             public TValue ReadValue<TValue>() where TValue : struct => InputValues.Convert<TValue>(_value);

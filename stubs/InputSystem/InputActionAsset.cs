@@ -8,8 +8,6 @@ namespace UnityEngine.InputSystem
     {
         readonly List<InputActionMap> _maps = new List<InputActionMap>();
 
-        public IReadOnlyList<InputActionMap> actionMaps => _maps.AsReadOnly();
-
         // Host setup: a new map in this asset.
         public InputActionMap AddActionMap(string name)
         {
@@ -60,7 +58,6 @@ namespace UnityEngine.InputSystem
         readonly List<InputAction> _actions = new List<InputAction>();
 
         public string name { get; }
-        public IReadOnlyList<InputAction> actions => _actions.AsReadOnly();
 
         public InputActionMap(string name = null)
         {

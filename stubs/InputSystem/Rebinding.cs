@@ -6,11 +6,6 @@ namespace UnityEngine.InputSystem
 {
     public static class InputActionRebindingExtensions
     {
-        public static void ApplyBindingOverride(this InputAction action, int bindingIndex, string path)
-        {
-            action.SetOverride(bindingIndex, path);
-        }
-
         public static void RemoveAllBindingOverrides(this InputAction action)
         {
             for (int i = 0; i < action.bindings.Count; i++)
@@ -33,9 +28,6 @@ namespace UnityEngine.InputSystem
 
             public InputAction action { get; }
             public bool started { get; private set; }
-            public bool completed { get; private set; }
-            public bool canceled { get; private set; }
-            public InputControl selectedControl { get; private set; }
 
             internal RebindingOperation(InputAction action)
             {
@@ -76,7 +68,6 @@ namespace UnityEngine.InputSystem
                 if (_bindingIndex < 0)
                     throw new InvalidOperationException($"Action '{action}' has no binding to rebind");
                 started = true;
-                completed = canceled = false;
                 InputSystem.s_Rebinds.Add(this);
                 return this;
             }
@@ -86,7 +77,6 @@ namespace UnityEngine.InputSystem
                 if (!started)
                     return;
                 Dispose();
-                canceled = true;
                 _onCancel?.Invoke(this);
             }
 
@@ -112,10 +102,8 @@ namespace UnityEngine.InputSystem
                 InputControl chosen = pressed.Find(c => !_excluded.Exists(p => InputControlPath.TryFindControl(p) == c));
                 if (chosen == null)
                     return;
-                selectedControl = chosen;
                 action.SetOverride(_bindingIndex, "<" + chosen.device.name + ">/" + chosen.name);
                 Dispose();
-                completed = true;
                 _onComplete?.Invoke(this);
             }
         }

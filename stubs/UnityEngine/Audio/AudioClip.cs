@@ -4,7 +4,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
 
         // Seconds: samples per channel over the sample rate.
@@ -17,7 +16,7 @@ namespace UnityEngine
         // As in the engine; e.g. AudioClip.Create("click", 44100 / 2, 1, 44100, false) lasts 0.5 s.
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         float stamp;            // Time.time when position was last brought up to date
         bool looping;
         float volumeValue = 1f;
-        float pitchValue = 1f;
         readonly List<float> oneShotEnds = new List<float>();
 
         public bool loop
@@ -31,13 +30,6 @@ namespace UnityEngine
         {
             get => volumeValue;
             set => volumeValue = Mathf.Clamp01(value);
-        }
-
-        // Playback rate: 2 plays a clip in half the time.
-        public float pitch
-        {
-            get => pitchValue;
-            set { Advance(); pitchValue = Mathf.Clamp(value, -3f, 3f); }
         }
 
         public bool isPlaying
@@ -85,8 +77,7 @@ namespace UnityEngine
                 return;
             }
             Advance();
-            float rate = Mathf.Abs(pitchValue);
-            oneShotEnds.Add(rate > 0f ? Time.time + clip.length / rate : float.PositiveInfinity);
+            oneShotEnds.Add(Time.time + clip.length);
         }
 
         // Stops the clip and every one-shot.
@@ -126,7 +117,7 @@ namespace UnityEngine
             }
             if (playing)
             {
-                position += (now - stamp) * Mathf.Abs(pitchValue);
+                position += now - stamp;
                 float len = current != null ? current.length : 0f;
                 if (len <= 0f)
                 {

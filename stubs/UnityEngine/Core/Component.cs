@@ -1,7 +1,5 @@
 // Stand-in for the engine's Component, Behaviour and MonoBehaviour (coroutines, Invoke).
-using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -11,12 +9,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-
-        public string tag
-        {
-            get => gameObject.tag;
-            set => gameObject.tag = value;
-        }
 
         public override string name
         {
@@ -34,21 +26,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            return gameObject.TryGetComponent(out component);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return gameObject.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentInChildren<T>(includeInactive);
@@ -57,11 +34,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return gameObject.GetComponentInParent<T>();
         }
     }
 
@@ -98,12 +70,6 @@ namespace UnityEngine
             return Simulation.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo method = Simulation.FindMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator)method.Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null)
@@ -112,34 +78,9 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Simulation.StopCoroutines(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Simulation.StopCoroutines(this, null);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Simulation.AddInvoke(this, methodName, time);
-        }
-
-        public void CancelInvoke()
-        {
-            Simulation.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Simulation.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Simulation.IsInvoking(this, methodName);
         }
 
         public static void print(object message)

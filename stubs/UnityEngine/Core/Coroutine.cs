@@ -13,7 +13,6 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal Coroutine waitingOn;
         internal float resumeTime;
-        internal bool realtime;
         internal bool stopped;
         internal bool done;
         internal int lastFrame;

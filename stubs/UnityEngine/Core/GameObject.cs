@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -12,14 +11,9 @@ namespace UnityEngine
         internal Transform transformComponent;
         internal bool activeFlag = true;
         internal bool isAsset;
-        internal bool keepOnLoad;
 
         public int layer;
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -40,7 +34,6 @@ namespace UnityEngine
 
         public Transform transform => transformComponent;
         public GameObject gameObject => this;
-        public Scene scene => SceneManager.GetActiveScene();
         public bool activeSelf => activeFlag;
 
         public bool activeInHierarchy
@@ -115,12 +108,6 @@ namespace UnityEngine
             return components.FirstOrDefault(type.IsInstanceOfType);
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             return components.OfType<T>().ToArray();
@@ -140,19 +127,6 @@ namespace UnityEngine
 
         internal bool isAssetTree => transform.root.gameObject.isAsset && activeFlag;
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default;
-        }
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
@@ -168,11 +142,6 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -32,7 +32,6 @@ namespace UnityEngine
 
         internal static bool IsHeld(KeyCode key) => held.Contains(key);
         internal static bool WasPressed(KeyCode key) => pressed.Contains(key);
-        internal static bool WasReleased(KeyCode key) => released.Contains(key);
 
         public static float GetAxis(string axisName)
         {

@@ -1,9 +1,6 @@
 // Stand-in for the engine's base Object: names, null-on-destroy, Destroy, Instantiate, Find.
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -14,11 +11,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get; set; } = "";
-
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
 
         internal static int NewId()
         {
@@ -72,28 +64,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsDead(obj))
-            {
-                Simulation.DestroyNow(obj);
-            }
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target is Component c ? c.gameObject : target as GameObject;
-            if (go != null)
-            {
-                go.transform.root.gameObject.keepOnLoad = true;
-            }
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Simulation.Clone(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Simulation.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
@@ -102,11 +72,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Simulation.Clone(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Simulation.Clone(original, parent, true, position, rotation);
         }
 
         // Only active objects of the loaded scene, as the engine does.
@@ -130,7 +95,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components)
                 {
-                    if (c is T t && !(c is Behaviour b && !b.enabled))
+                    if (c is T t)
                     {
                         found.Add(t);
                     }

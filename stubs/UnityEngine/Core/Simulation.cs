@@ -119,7 +119,7 @@ namespace UnityEngine
 
         internal static void LoadSceneNow(int index)
         {
-            foreach (GameObject go in SceneObjects.Where(g => g.transform.parent == null && !g.keepOnLoad))
+            foreach (GameObject go in SceneObjects.Where(g => g.transform.parent == null))
             {
                 DestroyNow(go);
             }
@@ -519,30 +519,9 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines)
-            {
-                if (co.owner == owner && (routine == null || co.routine == routine))
-                {
-                    co.stopped = co.done = true;
-                }
-            }
-        }
-
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
             invokes.Add((owner, method, Time.time + delay));
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
         }
 
         static void RunInvokes()

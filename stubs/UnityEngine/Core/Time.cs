@@ -1,6 +1,5 @@
 // Stand-in for the engine's Time, Debug, Application and inspector attributes.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -16,7 +15,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
         public static float smoothDeltaTime => deltaTime;
     }
@@ -94,7 +92,6 @@ namespace UnityEngine
 
     public enum RuntimeInitializeLoadType
     {
-        AfterSceneLoad,
         BeforeSceneLoad
     }
 

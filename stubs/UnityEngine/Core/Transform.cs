@@ -17,7 +17,6 @@ namespace UnityEngine
         public Transform parent
         {
             get => parentTransform;
-            set => SetParent(value);
         }
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
@@ -38,13 +37,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get => localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
         }
 
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
@@ -52,8 +44,6 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 right => rotation * Vector3.right;
-
-        public Vector3 up => rotation * Vector3.up;
 
         public void SetParent(Transform newParent)
         {

@@ -7,8 +7,8 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    // Listeners run in the order they were added; a listener added or removed while the
-    // event runs takes effect from the next Invoke. Runtime listeners are not serialized, so a
+    // Listeners run in the order they were added; a listener added while the event
+    // runs takes effect from the next Invoke. Runtime listeners are not serialized, so a
     // clone starts without them, as in the engine.
     [Serializable]
     public class UnityEvent
@@ -22,16 +22,6 @@ namespace UnityEngine.Events
             {
                 listeners.Add(call);
             }
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         public void Invoke()
@@ -55,16 +45,6 @@ namespace UnityEngine.Events
             {
                 listeners.Add(call);
             }
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         public void Invoke(T0 arg0)

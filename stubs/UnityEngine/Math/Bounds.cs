@@ -17,60 +17,12 @@ namespace UnityEngine
         public Vector3 center
         {
             get => m_Center;
-            set => m_Center = value;
-        }
-
-        public Vector3 size
-        {
-            get => m_Extents * 2f;
-            set => m_Extents = value * 0.5f;
         }
 
         public Vector3 extents
         {
             get => m_Extents;
-            set => m_Extents = value;
         }
-
-        public Vector3 min => m_Center - m_Extents;
-        public Vector3 max => m_Center + m_Extents;
-
-        public void SetMinMax(Vector3 min, Vector3 max)
-        {
-            m_Extents = (max - min) * 0.5f;
-            m_Center = min + m_Extents;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        // Touching boxes count as intersecting.
-        public bool Intersects(Bounds other)
-        {
-            Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
-            return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-        }
-
-        public void Encapsulate(Vector3 point)
-        {
-            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        }
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
-        }
-
-        public void Expand(float amount)
-        {
-            m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point) => Vector3.Min(Vector3.Max(point, min), max);
 
         public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
         public static bool operator !=(Bounds a, Bounds b) => !(a == b);

@@ -27,18 +27,10 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
-        public Quaternion normalized => From(System.Numerics.Quaternion.Normalize(N));
-
-        public void Normalize()
-        {
-            this = normalized;
-        }
-
         // Euler angles in degrees, each in 0..360.
         public Vector3 eulerAngles
         {
             get => ToEuler(this);
-            set => this = Euler(value);
         }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -160,21 +152,6 @@ namespace UnityEngine
 
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) =>
             From(System.Numerics.Quaternion.Normalize(System.Numerics.Quaternion.Slerp(a.N, b.N, t)));
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t) =>
-            From(System.Numerics.Quaternion.Lerp(a.N, b.N, t));
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f)
-            {
-                return to;
-            }
-            return SlerpUnclamped(from, to, MathF.Min(1f, maxDegreesDelta / angle));
-        }
 
         // lhs * rhs applies rhs first, then lhs.
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs) =>

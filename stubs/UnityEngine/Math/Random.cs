@@ -32,18 +32,5 @@ namespace UnityEngine
             }
             return (int)(maxExclusive + 1 + (long)(rng.NextDouble() * ((long)minInclusive - maxExclusive)));
         }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float t = Range(0f, 2f * Mathf.PI);
-                float r = MathF.Sqrt(MathF.Max(0f, 1f - z * z));
-                return new Vector3(r * MathF.Cos(t), r * MathF.Sin(t), z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
     }
 }

@@ -31,22 +31,8 @@ namespace UnityEngine
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
-        public static Vector3 back => new Vector3(0f, 0f, -1f);
-
-        public float this[int index]
-        {
-            get => index == 0 ? x : index == 1 ? y : index == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!");
-            set
-            {
-                if (index == 0) x = value;
-                else if (index == 1) y = value;
-                else if (index == 2) z = value;
-                else throw new IndexOutOfRangeException("Invalid Vector3 index!");
-            }
-        }
 
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
@@ -73,9 +59,6 @@ namespace UnityEngine
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
-        public static Vector3 Min(Vector3 a, Vector3 b) => From(System.Numerics.Vector3.Min(a.N, b.N));
-        public static Vector3 Max(Vector3 a, Vector3 b) => From(System.Numerics.Vector3.Max(a.N, b.N));
-
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) =>
@@ -96,25 +79,6 @@ namespace UnityEngine
         {
             float sq = vector.sqrMagnitude;
             return sq > maxLength * maxLength ? vector / MathF.Sqrt(sq) * maxLength : vector;
-        }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float sq = Dot(onNormal, onNormal);
-            return sq < Mathf.Epsilon ? zero : onNormal * (Dot(vector, onNormal) / sq);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) => vector - Project(vector, planeNormal);
-
-        // Unsigned angle in degrees.
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float denom = MathF.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denom < 1e-15f)
-            {
-                return 0f;
-            }
-            return MathF.Acos(Mathf.Clamp(Dot(from, to) / denom, -1f, 1f)) * Mathf.Rad2Deg;
         }
 
         // Critically damped spring towards target; velocity is kept by the caller.

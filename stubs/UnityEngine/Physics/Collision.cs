@@ -30,7 +30,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
 
@@ -66,12 +65,6 @@ namespace UnityEngine
     {
         private int mask;
 
-        public int value
-        {
-            get { return mask; }
-            set { mask = value; }
-        }
-
         public static implicit operator int(LayerMask m)
         {
             return m.mask;
@@ -99,26 +92,6 @@ namespace UnityEngine
                 }
             }
             return -1;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            string[] names = Simulation.LayerNames;
-            return names != null && layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0)
-                {
-                    m |= 1 << layer;
-                }
-            }
-            return m;
         }
     }
 }

@@ -121,12 +121,12 @@ namespace UnityEngine
                     continue;
                 }
                 c.GetMinMax(out Vector3 min, out Vector3 max);
-                if (Inside(origin, min, max) || !Slab(origin, d, min, max, out float t, out Vector3 n) || t > best)
+                if (Inside(origin, min, max) || !Slab(origin, d, min, max, out float t) || t > best)
                 {
                     continue;
                 }
                 best = t;
-                hitInfo = new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c };
+                hitInfo = new RaycastHit { point = origin + d * t, distance = t, collider = c };
                 found = true;
             }
             return found;
@@ -438,12 +438,11 @@ namespace UnityEngine
             return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         }
 
-        // Slab test: distance to where the ray enters the box, and the face's normal.
-        private static bool Slab(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float tEnter, out Vector3 normal)
+        // Slab test: distance to where the ray enters the box.
+        private static bool Slab(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float tEnter)
         {
             tEnter = float.NegativeInfinity;
             float tExit = float.PositiveInfinity;
-            normal = new Vector3(0f, 0f, 0f);
             for (int i = 0; i < 3; i++)
             {
                 float oi = Get(o, i);
@@ -463,7 +462,6 @@ namespace UnityEngine
                 if (near > tEnter)
                 {
                     tEnter = near;
-                    normal = Axis(i) * (di > 0f ? -1f : 1f);
                 }
             }
             return tEnter >= 0f && tEnter <= tExit;

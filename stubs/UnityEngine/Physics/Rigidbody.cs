@@ -12,15 +12,13 @@ namespace UnityEngine
         FreezeRotationY = 32,
         FreezeRotationZ = 64,
         FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotation = 112
     }
 
     public enum ForceMode
     {
         Force = 0,
         Impulse = 1,
-        VelocityChange = 2,
         Acceleration = 5
     }
 
@@ -49,10 +47,9 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return transform.position; }
-            set { transform.position = value; }
         }
 
-        // Forces act over one fixed step; impulses and velocity changes act at once.
+        // Forces act over one fixed step; impulses act at once.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             float m = mass > 0f ? mass : 1f;
@@ -61,7 +58,6 @@ namespace UnityEngine
                 case ForceMode.Force: velocity += force * (Time.fixedDeltaTime / m); break;
                 case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
                 case ForceMode.Impulse: velocity += force * (1f / m); break;
-                default: velocity += force; break;
             }
         }
 

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
-
         // The first enabled Camera on an active scene object tagged "MainCamera".
         public static Camera main
         {

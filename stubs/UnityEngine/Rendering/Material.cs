@@ -76,42 +76,18 @@ namespace UnityEngine
         {
             keywords.Add(keyword);
         }
-
-        public void DisableKeyword(string keyword)
-        {
-            keywords.Remove(keyword);
-        }
-
-        public bool IsKeywordEnabled(string keyword)
-        {
-            return keywords.Contains(keyword);
-        }
     }
 
     public class Texture : Object
     {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
-    // Host side: `new Sprite { name = "Pressed" }`, or Sprite.Create from a texture.
+    // Host side: `new Sprite { name = "Pressed" }`.
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, pivot = pivot, name = texture != null ? texture.name : "" };
-        }
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         bool playing;
 
         public bool isPlaying => touched ? playing : playOnAwake;
-        public bool isEmitting => isPlaying;
         public bool isStopped => !isPlaying;
 
         public void Play(bool withChildren = true)

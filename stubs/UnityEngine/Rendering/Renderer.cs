@@ -15,31 +15,10 @@ namespace UnityEngine
             set => SetSlot(0, value);
         }
 
-        public Material[] sharedMaterials
-        {
-            get => (Material[])mats.Clone();
-            set => mats = value != null ? (Material[])value.Clone() : new Material[0];
-        }
-
         // The first material as this renderer's own copy, made on first access.
         public Material material
         {
             get => Own(0);
-            set => SetSlot(0, value);
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                var all = new Material[mats.Length];
-                for (int i = 0; i < all.Length; i++)
-                {
-                    all[i] = Own(i);
-                }
-                return all;
-            }
-            set => sharedMaterials = value;
         }
 
         Material Own(int i)
@@ -74,11 +53,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         [SerializeField] List<Vector3> points = new List<Vector3>();
-        public bool useWorldSpace = true;
-        public float startWidth = 1f;
-        public float endWidth = 1f;
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
 
         public int positionCount
         {
@@ -103,27 +77,6 @@ namespace UnityEngine
             {
                 points[index] = position;
             }
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return index >= 0 && index < points.Count ? points[index] : Vector3.zero;
-        }
-
-        // Sets positionCount points from the array (the count stays as it is).
-        public void SetPositions(Vector3[] positions)
-        {
-            for (int i = 0; i < points.Count && i < positions.Length; i++)
-            {
-                points[i] = positions[i];
-            }
-        }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = System.Math.Min(points.Count, positions.Length);
-            points.CopyTo(0, positions, 0, n);
-            return n;
         }
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine.Rendering
                 }
                 return instance;
             }
-            set => instance = value;
         }
     }
 
@@ -29,21 +28,12 @@ namespace UnityEngine.Rendering
     {
         public List<VolumeComponent> components = new List<VolumeComponent>();
 
-        public T Add<T>(bool overrides = false) where T : VolumeComponent, new()
+        public T Add<T>() where T : VolumeComponent, new()
         {
             var c = new T();
-            if (overrides)
-            {
-                foreach (VolumeParameter p in c.Parameters())
-                {
-                    p.overrideState = true;
-                }
-            }
             components.Add(c);
             return c;
         }
-
-        public bool Has<T>() where T : VolumeComponent => TryGet(out T _);
 
         public bool TryGet<T>(out T component) where T : VolumeComponent
         {
@@ -72,8 +62,6 @@ namespace UnityEngine.Rendering
 
     public class VolumeComponent : ScriptableObject
     {
-        public bool active = true;
-
         IEnumerable<FieldInfo> Fields()
         {
             for (Type t = GetType(); t != typeof(ScriptableObject); t = t.BaseType)
@@ -81,17 +69,6 @@ namespace UnityEngine.Rendering
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
                     yield return f;
-                }
-            }
-        }
-
-        internal IEnumerable<VolumeParameter> Parameters()
-        {
-            foreach (FieldInfo f in Fields())
-            {
-                if (f.GetValue(this) is VolumeParameter p)
-                {
-                    yield return p;
                 }
             }
         }
@@ -112,8 +89,6 @@ namespace UnityEngine.Rendering
 
     public abstract class VolumeParameter
     {
-        public bool overrideState;
-
         internal VolumeParameter Copy() => (VolumeParameter)MemberwiseClone();
     }
 
@@ -121,10 +96,9 @@ namespace UnityEngine.Rendering
     {
         protected T m_Value;
 
-        public VolumeParameter(T value = default, bool overrideState = false)
+        public VolumeParameter(T value = default)
         {
             m_Value = value;
-            this.overrideState = overrideState;
         }
 
         public virtual T value
@@ -133,18 +107,12 @@ namespace UnityEngine.Rendering
             set => m_Value = value;
         }
 
-        public void Override(T x)
-        {
-            overrideState = true;
-            value = x;
-        }
-
         public static implicit operator T(VolumeParameter<T> p) => p.value;
     }
 
     public class FloatParameter : VolumeParameter<float>
     {
-        public FloatParameter(float value, bool overrideState = false) : base(value, overrideState)
+        public FloatParameter(float value) : base(value)
         {
         }
     }
@@ -154,7 +122,7 @@ namespace UnityEngine.Rendering
     {
         public float min;
 
-        public MinFloatParameter(float value, float min, bool overrideState = false) : base(value, overrideState)
+        public MinFloatParameter(float value, float min) : base(value)
         {
             this.min = min;
         }

@@ -65,28 +65,23 @@ namespace UnityEngine.UI
         public float minValue
         {
             get { return _minValue; }
-            set { _minValue = value; Set(_value, true); }
+            set { _minValue = value; Set(_value); }
         }
 
         public float maxValue
         {
             get { return _maxValue; }
-            set { _maxValue = value; Set(_value, true); }
+            set { _maxValue = value; Set(_value); }
         }
 
         // Clamped to [minValue, maxValue]; a change is sent to onValueChanged.
         public float value
         {
             get { return _value; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(float input, bool notify)
+        private void Set(float input)
         {
             float clamped = Mathf.Clamp(input, _minValue, _maxValue);
             if (clamped == _value)
@@ -94,10 +89,7 @@ namespace UnityEngine.UI
                 return;
             }
             _value = clamped;
-            if (notify)
-            {
-                onValueChanged.Invoke(clamped);
-            }
+            onValueChanged.Invoke(clamped);
         }
     }
 
