@@ -37,9 +37,6 @@ public sealed class PlayerScene
     // Builds the scene around more(); the first start (no "CutscenePlayed") lifts the seed for the player.
     public PlayerScene(Vector3 at, bool firstStart = false, System.Action<PlayerScene> more = null)
     {
-        HUD.instance = null;
-        NavigatorArrowLocator.instance = null;
-        SoundManager.instance = null;
         if (!firstStart)
         {
             PlayerPrefs.SetInt("CutscenePlayed", 1);

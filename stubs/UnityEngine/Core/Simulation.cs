@@ -35,6 +35,12 @@ namespace UnityEngine
         // Clears everything for the next run; prefs come from prefsFile, or a new empty file.
         public static void Reset(string prefsFile = null)
         {
+            // What a script still holds from the last run (a static instance) now equals null.
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
