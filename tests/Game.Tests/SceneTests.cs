@@ -182,7 +182,8 @@ public class SceneTests : EngineTest
         Assert.Equal((0f, 0f), (fill.fillAmount, group.alpha));
 
         // the rest waits on real time (Task.Delay)
-        for (int i = 0; i < 1500 && Active != 1; i++)
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (Active != 1 && clock.Elapsed.TotalSeconds < 20)
         {
             Simulation.Step();
             Thread.Sleep(3);
