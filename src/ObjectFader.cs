@@ -15,11 +15,7 @@ public class ObjectFader : MonoBehaviour
 
     void Start()
     {
-        Renderer rend = GetComponent<Renderer>();
-        if (rend == null)
-        {
-            rend = GetComponentInChildren<Renderer>();
-        }
+        Renderer rend = GetComponentInChildren<Renderer>();
         if (rend != null && rend.material != null)
         {
             material = rend.material;

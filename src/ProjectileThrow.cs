@@ -1,7 +1,8 @@
 /*
- * Aims and throws the lifted object. An aim starts from the player's facing at launchAngle; the
- * mouse turns it (x left and right, y up and down). Predict draws the path for the current force
- * through TrajectoryPredictor; ThrowObject lets the object fly with that velocity and ends the lift.
+ * Aims and throws the lifted object at launchAngle. An aim starts from the player's facing and the
+ * mouse turns it left and right; the force (set by PlayerMovement's scroll) gives the distance.
+ * Predict draws the path through TrajectoryPredictor; ThrowObject lets the object fly with that
+ * velocity and ends the lift.
  */
 using UnityEngine;
 
@@ -11,33 +12,22 @@ public class ProjectileThrow : MonoBehaviour
     public Rigidbody objectToThrow;
     public float force = 6f;
     public float maxForce = 17f;
-    public float launchAngle = 30f;        // degrees above the horizon when an aim starts
+    public float launchAngle = 30f;        // degrees above the horizon
     public float mouseSensitivity = 0.1f;  // degrees per unit of mouse delta
-    public float minAngle = -20f;
-    public float maxAngle = 80f;
 
     private TrajectoryPredictor trajectoryPredictor;
     private float yawOffset;
-    private float pitch;
     private int lastAimFrame = -10;
 
-    private TrajectoryPredictor Predictor
+    void Awake()
     {
-        get
-        {
-            if (trajectoryPredictor == null)
-            {
-                trajectoryPredictor = GetComponent<TrajectoryPredictor>();
-            }
-            return trajectoryPredictor;
-        }
+        trajectoryPredictor = GetComponent<TrajectoryPredictor>();
     }
 
     public void SetMouseDelta(Vector2 delta)
     {
         BeginAim();
         yawOffset = (yawOffset + delta.x * mouseSensitivity) % 360f;
-        pitch = Mathf.Clamp(pitch + delta.y * mouseSensitivity, minAngle, maxAngle);
     }
 
     public void Predict()
@@ -46,9 +36,8 @@ public class ProjectileThrow : MonoBehaviour
         {
             return;
         }
-        BeginAim();
-        Predictor.PlotTrajectory(objectToThrow.transform.position, ThrowVelocity(), objectToThrow.transform);
-        Predictor.SetTrajectoryVisible(true);
+        trajectoryPredictor.PlotTrajectory(objectToThrow.transform.position, ThrowVelocity(), objectToThrow.transform);
+        trajectoryPredictor.SetTrajectoryVisible(true);
     }
 
     public void ThrowObject()
@@ -58,13 +47,11 @@ public class ProjectileThrow : MonoBehaviour
             return;
         }
 
-        BeginAim();
         Vector3 velocity = ThrowVelocity();
         objectToThrow.isKinematic = false;
         objectToThrow.velocity = velocity;
 
-        Predictor.SetTrajectoryVisible(false);
-        lastAimFrame = -10;
+        trajectoryPredictor.SetTrajectoryVisible(false);
 
         // The lift ends with the throw
         PlayerMovement player = GetComponent<PlayerMovement>();
@@ -80,15 +67,15 @@ public class ProjectileThrow : MonoBehaviour
         if (Time.frameCount > lastAimFrame + 1)
         {
             yawOffset = 0f;
-            pitch = launchAngle;
         }
         lastAimFrame = Time.frameCount;
     }
 
     private Vector3 ThrowVelocity()
     {
+        BeginAim();
         force = Mathf.Clamp(force, 0f, maxForce);
         float yaw = transform.eulerAngles.y + yawOffset;
-        return Quaternion.Euler(-pitch, yaw, 0f) * Vector3.forward * force;
+        return Quaternion.Euler(-launchAngle, yaw, 0f) * Vector3.forward * force;
     }
 }

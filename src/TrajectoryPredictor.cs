@@ -16,16 +16,9 @@ public class TrajectoryPredictor : MonoBehaviour
     private LineRenderer lineRenderer;
     private readonly List<Vector3> points = new List<Vector3>();
 
-    private LineRenderer Line
+    void Awake()
     {
-        get
-        {
-            if (lineRenderer == null)
-            {
-                lineRenderer = GetComponent<LineRenderer>();
-            }
-            return lineRenderer;
-        }
+        lineRenderer = GetComponent<LineRenderer>();
     }
 
     void Start()
@@ -51,10 +44,10 @@ public class TrajectoryPredictor : MonoBehaviour
             points.Add(hasHit ? hitPoint : next);
         }
 
-        Line.positionCount = points.Count;
+        lineRenderer.positionCount = points.Count;
         for (int i = 0; i < points.Count; i++)
         {
-            Line.SetPosition(i, points[i]);
+            lineRenderer.SetPosition(i, points[i]);
         }
 
         // Without a hit the marker waits at the end of the drawn arc
@@ -66,10 +59,7 @@ public class TrajectoryPredictor : MonoBehaviour
 
     public void SetTrajectoryVisible(bool visible)
     {
-        if (Line != null)
-        {
-            Line.enabled = visible;
-        }
+        lineRenderer.enabled = visible;
         if (hitMarker != null)
         {
             hitMarker.gameObject.SetActive(visible);

@@ -55,7 +55,7 @@ namespace DG.Tweening
             float unscaled = Time.unscaledDeltaTime;
             foreach (Tween t in active.ToArray())
             {
-                if (!t.killed && t.parent == null)
+                if (!t.killed)
                 {
                     t.Advance(t.unscaled ? unscaled : scaled);
                 }
@@ -105,11 +105,6 @@ namespace DG.Tweening
         internal static Vector2 V2(Vector2 a, Vector2 b, float t)
         {
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
-
-        internal static Vector3 V3(Vector3 a, Vector3 b, float t)
-        {
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
         internal static Color Col(Color a, Color b, float t)

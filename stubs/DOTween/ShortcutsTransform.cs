@@ -7,7 +7,7 @@ namespace DG.Tweening
     {
         public static TweenerCore<Vector3> DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
         {
-            return new TweenerCore<Vector3>(t, () => t.position, v => t.position = v, endValue, duration, Lerp.V3);
+            return new TweenerCore<Vector3>(t, () => t.position, v => t.position = v, endValue, duration, Vector3.LerpUnclamped);
         }
 
         public static TweenerCore<float> DOMoveX(this Transform t, float endValue, float duration, bool snapping = false)
@@ -27,7 +27,7 @@ namespace DG.Tweening
 
         public static TweenerCore<Vector3> DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
         {
-            return new TweenerCore<Vector3>(t, () => t.localPosition, v => t.localPosition = v, endValue, duration, Lerp.V3);
+            return new TweenerCore<Vector3>(t, () => t.localPosition, v => t.localPosition = v, endValue, duration, Vector3.LerpUnclamped);
         }
 
         public static TweenerCore<float> DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
@@ -42,7 +42,7 @@ namespace DG.Tweening
 
         public static TweenerCore<Vector3> DOScale(this Transform t, Vector3 endValue, float duration)
         {
-            return new TweenerCore<Vector3>(t, () => t.localScale, v => t.localScale = v, endValue, duration, Lerp.V3);
+            return new TweenerCore<Vector3>(t, () => t.localScale, v => t.localScale = v, endValue, duration, Vector3.LerpUnclamped);
         }
 
         public static TweenerCore<Vector3> DOScale(this Transform t, float endValue, float duration)
@@ -61,9 +61,9 @@ namespace DG.Tweening
                 {
                     t.rotation = t.rotation * Quaternion.Euler(v.x - last.x, v.y - last.y, v.z - last.z);
                     last = v;
-                }, endValue, duration, Lerp.V3);
+                }, endValue, duration, Vector3.LerpUnclamped);
             }
-            System.Func<Vector3, Vector3, float, Vector3> lerp = Lerp.V3;
+            System.Func<Vector3, Vector3, float, Vector3> lerp = Vector3.LerpUnclamped;
             if (mode == RotateMode.Fast)
             {
                 lerp = (a, b, k) => new Vector3(a.x + Mathf.DeltaAngle(a.x, b.x) * k, a.y + Mathf.DeltaAngle(a.y, b.y) * k, a.z + Mathf.DeltaAngle(a.z, b.z) * k);

@@ -33,10 +33,16 @@ namespace DG.Tweening
         // Sets the animated value for eased position e (0..1, may overshoot).
         internal abstract void Apply(float e);
 
+        // All loops once (an infinite one counts once), without the delay.
+        internal float Length
+        {
+            get { return duration * (loops < 1 ? 1 : loops); }
+        }
+
         // Length in a sequence: delay plus all loops.
         internal float Span
         {
-            get { return delay + duration * (loops < 1 ? 1 : loops); }
+            get { return delay + Length; }
         }
 
         public void Kill(bool complete = false)
@@ -45,9 +51,10 @@ namespace DG.Tweening
             {
                 return;
             }
-            if (complete && !done)
+            // Completing jumps to the end first (infinite loops have none).
+            if (complete && !done && loops >= 0)
             {
-                Finish();
+                Goto(Length);
             }
             Stop(true);
         }
@@ -83,7 +90,7 @@ namespace DG.Tweening
                 return;
             }
             Goto(elapsed - delay);
-            if (done && parent == null && !killed)
+            if (done && !killed)
             {
                 Stop(true);
             }
@@ -114,7 +121,7 @@ namespace DG.Tweening
                     return;
                 }
             }
-            bool end = duration <= 0f || (loops >= 0 && p >= duration * (loops < 1 ? 1 : loops));
+            bool end = duration <= 0f || (loops >= 0 && p >= Length);
             float t;
             if (end)
             {
@@ -147,26 +154,6 @@ namespace DG.Tweening
         {
             int n = loops < 1 ? 1 : loops;
             return loopType == LoopType.Yoyo && n % 2 == 0 ? 0f : 1f;
-        }
-
-        // Jumps to the end and runs OnComplete (Kill(true)).
-        private void Finish()
-        {
-            if (!started)
-            {
-                started = true;
-                if (!Safe(Begin))
-                {
-                    return;
-                }
-                Invoke(onStart);
-            }
-            if (killed || !Safe(() => Apply(Eases.Evaluate(ease, EndT()))))
-            {
-                return;
-            }
-            done = true;
-            Invoke(onComplete);
         }
 
         // Runs value code; a failure (say, a destroyed object) ends the tween quietly.
@@ -287,7 +274,7 @@ namespace DG.Tweening
                 float local = at - starts[i] - items[i].delay;
                 if (at >= starts[i] && local >= 0f)
                 {
-                    items[i].Goto(local > items[i].Span - items[i].delay ? items[i].Span - items[i].delay : local);
+                    items[i].Goto(local > items[i].Length ? items[i].Length : local);
                 }
             }
         }

@@ -18,11 +18,17 @@ namespace UnityEngine.InputSystem
         internal static List<FieldInfo> PartFields(Type type)
         {
             if (s_Parts.TryGetValue(type, out List<FieldInfo> fields))
+            {
                 return fields;
+            }
             fields = new List<FieldInfo>();
             foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
                 if (f.FieldType == typeof(int) && f.GetCustomAttribute<InputControlAttribute>() != null)
+                {
                     fields.Add(f);
+                }
+            }
             fields.Sort((x, y) => x.MetadataToken.CompareTo(y.MetadataToken));
             return s_Parts[type] = fields;
         }
@@ -61,12 +67,16 @@ namespace UnityEngine.InputSystem
         {
             TValue best = default;
             if (parts != null && parts.TryGetValue(partNumber, out List<object> values))
+            {
                 for (int i = 0; i < values.Count; i++)
                 {
                     TValue value = InputValues.Convert<TValue>(values[i]);
                     if (i == 0 || comparer.Compare(value, best) > 0)
+                    {
                         best = value;
+                    }
                 }
+            }
             return best;
         }
     }

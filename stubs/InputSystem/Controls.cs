@@ -28,14 +28,6 @@ namespace UnityEngine.InputSystem
             Controls[controlName] = control;
             return control;
         }
-
-        // A vector control with its x and y axes ("delta", "delta/x", "delta/y").
-        internal Vector2Control AddVector(string controlName, Func<Vector2> read, bool moves = true)
-        {
-            Add(controlName + "/x", new AxisControl(() => read().x));
-            Add(controlName + "/y", new AxisControl(() => read().y));
-            return Add(controlName, new Vector2Control(read, moves));
-        }
     }
 
     // The one keyboard; its keys map path names to the core's KeyCode.
@@ -59,18 +51,28 @@ namespace UnityEngine.InputSystem
             name = "Keyboard";
             var names = new List<string>(KeyNames);
             for (char c = 'a'; c <= 'z'; c++)
+            {
                 names.Add(c + ":" + char.ToUpperInvariant(c));
+            }
             for (int i = 0; i <= 9; i++)
+            {
                 names.AddRange(new[] { i + ":Alpha" + i, "numpad" + i + ":Keypad" + i });
+            }
             for (int i = 1; i <= 12; i++)
+            {
                 names.Add("f" + i + ":F" + i);
+            }
             foreach (string pair in names)
+            {
                 if (Enum.TryParse(pair.Split(':')[1], out KeyCode key))
+                {
                     Add(pair.Split(':')[0], new ButtonControl(key));
+                }
+            }
         }
     }
 
-    // The one mouse: buttons, delta, position and scroll from the core's Input state.
+    // The one mouse: buttons, delta and scroll from the core's Input state.
     public class Mouse : InputDevice
     {
         public static Mouse current { get; } = new Mouse();
@@ -83,10 +85,8 @@ namespace UnityEngine.InputSystem
             Add("leftButton", new ButtonControl(KeyCode.Mouse0));
             Add("rightButton", new ButtonControl(KeyCode.Mouse1));
             Add("middleButton", new ButtonControl(KeyCode.Mouse2));
-            delta = AddVector("delta", () => Input.MouseDelta);
-            AddVector("scroll", () => Input.ScrollDelta);
-            // always non-zero, so it never counts as pressed
-            AddVector("position", () => new Vector2(Input.mousePosition.x, Input.mousePosition.y), false);
+            delta = Add("delta", new Vector2Control(() => Input.MouseDelta));
+            Add("scroll", new Vector2Control(() => Input.ScrollDelta));
         }
     }
 
@@ -98,39 +98,33 @@ namespace UnityEngine.InputSystem
         public static string ToHumanReadableString(string path, HumanReadableStringOptions options = HumanReadableStringOptions.None)
         {
             if (string.IsNullOrEmpty(path))
+            {
                 return string.Empty;
+            }
             Split(path, out string deviceName, out string controlName);
             if (controlName == null)
+            {
                 return path;
+            }
             string text = Humanize(controlName);
-            if (deviceName != null && (options & HumanReadableStringOptions.OmitDevice) == 0)
+            if ((options & HumanReadableStringOptions.OmitDevice) == 0)
+            {
                 text += " [" + (FindDevice(deviceName)?.name ?? deviceName) + "]";
+            }
             return text;
         }
 
-        // "<Keyboard>/w", "/Keyboard/w", "/w" (keyboard assumed) -> device and control names.
+        // "<Keyboard>/w" -> device and control names; both null for any other form.
         static void Split(string path, out string deviceName, out string controlName)
         {
             deviceName = controlName = null;
-            string p = path.Trim();
-            if (p.StartsWith("<"))
+            int close = path.IndexOf('>');
+            if (!path.StartsWith("<") || close < 0)
             {
-                int close = p.IndexOf('>');
-                if (close < 0)
-                    return;
-                deviceName = p.Substring(1, close - 1);
-                p = p.Substring(close + 1);
+                return;
             }
-            else if (!p.StartsWith("/"))
-                return; // a composite name such as "2DVector"
-            p = p.TrimStart('/');
-            int slash = p.IndexOf('/');
-            if (deviceName == null && slash > 0 && FindDevice(p.Substring(0, slash)) != null)
-            {
-                deviceName = p.Substring(0, slash);
-                p = p.Substring(slash + 1);
-            }
-            controlName = p;
+            deviceName = path.Substring(1, close - 1);
+            controlName = path.Substring(close + 1).TrimStart('/');
         }
 
         static InputDevice FindDevice(string deviceName)
@@ -138,7 +132,7 @@ namespace UnityEngine.InputSystem
             switch (deviceName.ToLowerInvariant())
             {
                 case "keyboard": return Keyboard.current;
-                case "mouse": case "pointer": return Mouse.current;
+                case "mouse": return Mouse.current;
                 default: return null;
             }
         }
@@ -147,26 +141,29 @@ namespace UnityEngine.InputSystem
         internal static InputControl TryFindControl(string path)
         {
             if (string.IsNullOrEmpty(path))
+            {
                 return null;
+            }
             Split(path, out string deviceName, out string controlName);
-            InputDevice device = deviceName != null ? FindDevice(deviceName) : Keyboard.current;
             InputControl control = null;
-            if (controlName != null)
-                device?.Controls.TryGetValue(controlName, out control);
+            if (deviceName != null)
+            {
+                FindDevice(deviceName)?.Controls.TryGetValue(controlName, out control);
+            }
             return control;
         }
 
-        // "leftShift" -> "Left Shift", "w" -> "W", "scroll/y" -> "Scroll/Y".
-        internal static string Humanize(string controlName)
+        // "leftShift" -> "Left Shift", "w" -> "W".
+        static string Humanize(string controlName)
         {
             var sb = new System.Text.StringBuilder();
-            bool startWord = true;
-            foreach (char c in controlName)
+            for (int i = 0; i < controlName.Length; i++)
             {
-                if (char.IsUpper(c) && !startWord)
+                if (i > 0 && char.IsUpper(controlName[i]))
+                {
                     sb.Append(' ');
-                sb.Append(startWord || char.IsUpper(c) ? char.ToUpperInvariant(c) : c);
-                startWord = c == '/';
+                }
+                sb.Append(i == 0 ? char.ToUpperInvariant(controlName[i]) : controlName[i]);
             }
             return sb.ToString();
         }
@@ -185,18 +182,17 @@ namespace UnityEngine.InputSystem
             }
         }
 
+        // The value as T (default when not actuated); like the engine, no conversion between types.
         internal static T Convert<T>(object value) where T : struct
         {
             if (value == null)
+            {
                 return default;
+            }
             if (value is T t)
+            {
                 return t;
-            if (typeof(T) == typeof(float))
-                return (T)(object)Magnitude(value);
-            if (typeof(T) == typeof(Vector2) && value is float f)
-                return (T)(object)new Vector2(f, 0f);
-            if (typeof(T) == typeof(bool))
-                return (T)(object)(Magnitude(value) >= 0.5f);
+            }
             throw new InvalidOperationException($"Cannot read a {typeof(T).Name} from a control of type {value.GetType().Name}");
         }
     }
@@ -204,18 +200,11 @@ namespace UnityEngine.InputSystem
 
 namespace UnityEngine.InputSystem.Controls
 {
-    public class AxisControl : InputControl
+    // A control with a float value.
+    public abstract class AxisControl : InputControl
     {
-        readonly Func<float> _read;
-
-        public AxisControl(Func<float> read)
-        {
-            _read = read;
-        }
-
-        public virtual float ReadValue() => _read();
+        public abstract float ReadValue();
         public override object ReadValueAsObject() => ReadValue();
-        internal override bool WasActuatedThisFrame => false;
     }
 
     // A key or mouse button: 1 while held.
@@ -223,13 +212,13 @@ namespace UnityEngine.InputSystem.Controls
     {
         readonly KeyCode _key;
 
-        public ButtonControl(KeyCode key) : base(null)
+        public ButtonControl(KeyCode key)
         {
             _key = key;
         }
 
-        public bool isPressed => Input.IsHeld(_key);
-        public bool wasPressedThisFrame => Input.WasPressed(_key);
+        public bool isPressed => Input.GetKey(_key);
+        public bool wasPressedThisFrame => Input.GetKeyDown(_key);
         public override float ReadValue() => isPressed ? 1f : 0f;
         internal override bool WasActuatedThisFrame => wasPressedThisFrame;
     }
@@ -237,16 +226,14 @@ namespace UnityEngine.InputSystem.Controls
     public class Vector2Control : InputControl
     {
         readonly Func<Vector2> _read;
-        readonly bool _moves;
 
-        public Vector2Control(Func<Vector2> read, bool moves)
+        public Vector2Control(Func<Vector2> read)
         {
             _read = read;
-            _moves = moves;
         }
 
         public Vector2 ReadValue() => _read();
         public override object ReadValueAsObject() => ReadValue();
-        internal override bool WasActuatedThisFrame => _moves && ReadValue().magnitude > 0f;
+        internal override bool WasActuatedThisFrame => ReadValue().magnitude > 0f;
     }
 }

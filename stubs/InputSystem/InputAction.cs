@@ -41,7 +41,9 @@ namespace UnityEngine.InputSystem
             this.name = name;
             this.type = type;
             if (binding != null)
+            {
                 AddBinding(binding);
+            }
         }
 
         public override string ToString() => name;
@@ -69,7 +71,9 @@ namespace UnityEngine.InputSystem
         public void Enable()
         {
             if (enabled)
+            {
                 return;
+            }
             enabled = true;
             phase = InputActionPhase.Waiting;
             _value = null; // a value action held now performs on the next tick
@@ -81,9 +85,13 @@ namespace UnityEngine.InputSystem
         public void Disable()
         {
             if (!enabled)
+            {
                 return;
+            }
             if (phase == InputActionPhase.Started || phase == InputActionPhase.Performed)
+            {
                 Cancel();
+            }
             ResetQuietly();
             InputSystem.s_EnabledActions.Remove(this);
         }
@@ -107,9 +115,13 @@ namespace UnityEngine.InputSystem
             {
                 object v;
                 if (_bindings[i].isComposite)
+                {
                     v = EvaluateComposite(i, ref pressedThisFrame);
+                }
                 else if (_bindings[i].isPartOfComposite || !Read(_bindings[i].effectivePath, out v, ref pressedThisFrame))
+                {
                     continue;
+                }
                 float m = InputValues.Magnitude(v);
                 if (m > best)
                 {
@@ -125,24 +137,34 @@ namespace UnityEngine.InputSystem
             InputControl control = InputControlPath.TryFindControl(path);
             value = control?.ReadValueAsObject();
             if (control is Controls.ButtonControl button && button.wasPressedThisFrame)
+            {
                 pressedThisFrame = true;
+            }
             return control != null;
         }
 
         object EvaluateComposite(int index, ref bool pressedThisFrame)
         {
             if (!_composites.TryGetValue(index, out InputBindingComposite composite))
+            {
                 _composites[index] = composite = InputSystem.CreateComposite(_bindings[index].effectivePath);
+            }
             if (composite == null)
+            {
                 return null;
+            }
             var parts = new Dictionary<int, List<object>>();
             for (int j = index + 1; j < _bindings.Count && _bindings[j].isPartOfComposite; j++)
             {
                 int part = InputBindingComposite.PartNumber(composite.GetType(), _bindings[j].name);
                 if (part == 0 || !Read(_bindings[j].effectivePath, out object v, ref pressedThisFrame))
+                {
                     continue;
+                }
                 if (!parts.TryGetValue(part, out List<object> list))
+                {
                     parts[part] = list = new List<object>();
+                }
                 list.Add(v);
             }
             var context = new InputBindingCompositeContext { parts = parts };
@@ -154,24 +176,34 @@ namespace UnityEngine.InputSystem
         internal void Tick()
         {
             if (!enabled)
+            {
                 return;
+            }
             float actuation = Evaluate(out object value, out bool pressedThisFrame);
             if (type == InputActionType.Button)
             {
                 bool pressed = actuation >= 0.5f;
                 if (_waitForRelease && pressed)
+                {
                     return;
+                }
                 _waitForRelease = false;
                 // a tap (down and up within one frame) still performs, with value 1
                 if (phase == InputActionPhase.Waiting && (pressed || pressedThisFrame) && Perform(pressed ? value : 1f) && !pressed)
+                {
                     Cancel();
+                }
                 else if (phase == InputActionPhase.Performed && !pressed)
+                {
                     Cancel();
+                }
             }
             else if (actuation > 0f)
             {
                 if (phase == InputActionPhase.Waiting || !Equals(value, _value))
+                {
                     Perform(value);
+                }
             }
             else if (phase == InputActionPhase.Performed)
             {
@@ -188,7 +220,9 @@ namespace UnityEngine.InputSystem
                 phase = InputActionPhase.Started;
                 Fire(started);
                 if (phase != InputActionPhase.Started)
+                {
                     return false;
+                }
             }
             phase = InputActionPhase.Performed;
             Fire(performed);
@@ -201,13 +235,17 @@ namespace UnityEngine.InputSystem
             phase = InputActionPhase.Canceled;
             Fire(canceled);
             if (phase == InputActionPhase.Canceled)
+            {
                 phase = InputActionPhase.Waiting;
+            }
         }
 
         void Fire(Action<CallbackContext> handlers)
         {
             if (handlers == null)
+            {
                 return;
+            }
             var context = new CallbackContext(phase, _value);
             foreach (Action<CallbackContext> handler in handlers.GetInvocationList())
             {

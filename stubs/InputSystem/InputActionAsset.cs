@@ -12,13 +12,8 @@ namespace UnityEngine.InputSystem
         public InputActionMap AddActionMap(string name)
         {
             var map = new InputActionMap(name);
-            AddActionMap(map);
-            return map;
-        }
-
-        public void AddActionMap(InputActionMap map)
-        {
             _maps.Add(map);
+            return map;
         }
 
         public InputActionMap FindActionMap(string name)
@@ -30,26 +25,38 @@ namespace UnityEngine.InputSystem
         public InputAction FindAction(string actionNameOrId)
         {
             if (actionNameOrId == null)
+            {
                 return null;
+            }
             int slash = actionNameOrId.IndexOf('/');
             if (slash >= 0)
+            {
                 return FindActionMap(actionNameOrId.Substring(0, slash))?.FindAction(actionNameOrId.Substring(slash + 1));
+            }
             foreach (InputActionMap map in _maps)
+            {
                 if (map.FindAction(actionNameOrId) != null)
+                {
                     return map.FindAction(actionNameOrId);
+                }
+            }
             return null;
         }
 
         public void Enable()
         {
             foreach (InputActionMap map in _maps)
+            {
                 map.Enable();
+            }
         }
 
         public void Disable()
         {
             foreach (InputActionMap map in _maps)
+            {
                 map.Disable();
+            }
         }
     }
 
@@ -80,13 +87,17 @@ namespace UnityEngine.InputSystem
         public void Enable()
         {
             foreach (InputAction action in _actions)
+            {
                 action.Enable();
+            }
         }
 
         public void Disable()
         {
             foreach (InputAction action in _actions)
+            {
                 action.Disable();
+            }
         }
     }
 
@@ -104,12 +115,18 @@ namespace UnityEngine.InputSystem
             set
             {
                 if (m_Actions == value)
+                {
                     return;
+                }
                 if (_active)
+                {
                     m_Actions?.Disable();
+                }
                 m_Actions = value;
                 if (_active)
+                {
                     m_Actions?.Enable();
+                }
             }
         }
 
@@ -118,7 +135,9 @@ namespace UnityEngine.InputSystem
         {
             InputAction action = m_Actions?.FindAction(actionName);
             if (action == null)
+            {
                 throw new ArgumentException($"PlayerInput has no action '{actionName}'");
+            }
             action.started += handler;
             action.performed += handler;
             action.canceled += handler;

@@ -22,16 +22,22 @@ namespace UnityEngine.InputSystem
         internal static void Tick()
         {
             foreach (InputAction action in s_EnabledActions.ToArray())
+            {
                 action.Tick();
+            }
             foreach (InputActionRebindingExtensions.RebindingOperation op in s_Rebinds.ToArray())
+            {
                 op.Poll();
+            }
         }
 
         // Called by Simulation.Reset: forgets enabled actions and running rebinds (registrations stay).
         internal static void ResetState()
         {
             foreach (InputAction action in s_EnabledActions)
+            {
                 action.ResetQuietly();
+            }
             s_EnabledActions.Clear();
             s_Rebinds.Clear();
         }
@@ -42,7 +48,9 @@ namespace UnityEngine.InputSystem
             string typeName = typeof(T).Name;
             s_Composites[name ?? typeName] = typeof(T);
             if (name == null && typeName.EndsWith("Composite") && typeName != "Composite")
+            {
                 s_Composites[typeName.Substring(0, typeName.Length - "Composite".Length)] = typeof(T);
+            }
         }
 
         // "Name(field=value,...)" -> a composite instance with its part numbers and parameters set.
@@ -57,15 +65,17 @@ namespace UnityEngine.InputSystem
             var composite = (InputBindingComposite)Activator.CreateInstance(type);
             List<FieldInfo> parts = InputBindingComposite.PartFields(type);
             for (int i = 0; i < parts.Count; i++)
+            {
                 parts[i].SetValue(composite, i + 1);
+            }
             foreach (string pair in split.Length > 1 ? split[1].Split(',') : new string[0])
             {
                 string[] kv = pair.Split('=');
                 FieldInfo field = kv.Length == 2 ? type.GetField(kv[0].Trim(), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase) : null;
                 if (field != null)
-                    field.SetValue(composite, field.FieldType.IsEnum
-                        ? Enum.Parse(field.FieldType, kv[1].Trim(), true)
-                        : Convert.ChangeType(kv[1].Trim(), field.FieldType, CultureInfo.InvariantCulture));
+                {
+                    field.SetValue(composite, Convert.ChangeType(kv[1].Trim(), field.FieldType, CultureInfo.InvariantCulture));
+                }
             }
             return composite;
         }

@@ -9,7 +9,9 @@ namespace UnityEngine.InputSystem
         public static void RemoveAllBindingOverrides(this InputAction action)
         {
             for (int i = 0; i < action.bindings.Count; i++)
+            {
                 action.SetOverride(i, null);
+            }
         }
 
         // Waits for the next pressed control and makes it the override of the first binding that is not a composite.
@@ -61,12 +63,20 @@ namespace UnityEngine.InputSystem
             public RebindingOperation Start()
             {
                 if (started)
+                {
                     return this;
+                }
                 for (int i = 0; i < action.bindings.Count && _bindingIndex < 0; i++)
+                {
                     if (!action.bindings[i].isComposite)
+                    {
                         _bindingIndex = i;
+                    }
+                }
                 if (_bindingIndex < 0)
+                {
                     throw new InvalidOperationException($"Action '{action}' has no binding to rebind");
+                }
                 started = true;
                 InputSystem.s_Rebinds.Add(this);
                 return this;
@@ -75,7 +85,9 @@ namespace UnityEngine.InputSystem
             public void Cancel()
             {
                 if (!started)
+                {
                     return;
+                }
                 Dispose();
                 _onCancel?.Invoke(this);
             }
@@ -91,9 +103,15 @@ namespace UnityEngine.InputSystem
             {
                 var pressed = new List<InputControl>();
                 foreach (InputDevice device in new InputDevice[] { Keyboard.current, Mouse.current })
+                {
                     foreach (InputControl control in device.Controls.Values)
+                    {
                         if (control.WasActuatedThisFrame)
+                        {
                             pressed.Add(control);
+                        }
+                    }
+                }
                 if (pressed.Exists(c => _canceling.Exists(p => InputControlPath.TryFindControl(p) == c)))
                 {
                     Cancel();
@@ -101,7 +119,9 @@ namespace UnityEngine.InputSystem
                 }
                 InputControl chosen = pressed.Find(c => !_excluded.Exists(p => InputControlPath.TryFindControl(p) == c));
                 if (chosen == null)
+                {
                     return;
+                }
                 action.SetOverride(_bindingIndex, "<" + chosen.device.name + ">/" + chosen.name);
                 Dispose();
                 _onComplete?.Invoke(this);

@@ -3,11 +3,8 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-
         // Seconds: samples per channel over the sample rate.
-        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+        public float length { get; private set; }
 
         AudioClip()
         {
@@ -16,7 +13,7 @@ namespace UnityEngine
         // As in the engine; e.g. AudioClip.Create("click", 44100 / 2, 1, 44100, false) lasts 0.5 s.
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
+            return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
         }
     }
 }

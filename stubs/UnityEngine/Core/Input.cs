@@ -24,14 +24,10 @@ namespace UnityEngine
 
         internal static Vector2 MouseDelta;
         internal static Vector2 ScrollDelta;
-        internal static Vector3 mousePosition;
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
         public static bool GetKeyUp(KeyCode key) => released.Contains(key);
-
-        internal static bool IsHeld(KeyCode key) => held.Contains(key);
-        internal static bool WasPressed(KeyCode key) => pressed.Contains(key);
 
         public static float GetAxis(string axisName)
         {
@@ -90,7 +86,6 @@ namespace UnityEngine
             queuedScroll = 0f;
             MouseDelta = Vector2.zero;
             ScrollDelta = Vector2.zero;
-            mousePosition = Vector3.zero;
         }
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine
     public class Object
     {
         static int nextId;
-        internal int instanceId = ++nextId;
+        internal int instanceId = NewId();
         internal bool destroyed;
 
         public virtual string name { get; set; } = "";

@@ -47,7 +47,7 @@ namespace UnityEngine
             destroys.Clear();
             context.Clear();
             building = 0;
-            Time.time = Time.unscaledTime = Time.fixedTime = Time.frameDelta = Time.unscaledDeltaTime = 0f;
+            Time.time = Time.fixedTime = Time.frameDelta = Time.unscaledDeltaTime = 0f;
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
             Time.frameCount = 0;
@@ -352,7 +352,6 @@ namespace UnityEngine
             SynchronizationContext.SetSynchronizationContext(context);
             Time.frameCount++;
             Time.unscaledDeltaTime = FrameTime;
-            Time.unscaledTime += FrameTime;
             Time.frameDelta = FrameTime * Time.timeScale;
             Time.time += Time.frameDelta;
             Input.BeginFrame();
@@ -766,14 +765,6 @@ namespace UnityEngine
             {
                 posted.Clear();
             }
-        }
-    }
-
-    internal static class Messages
-    {
-        public static void Send(GameObject go, string method, object arg = null)
-        {
-            Simulation.Send(go, method, arg);
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
         internal static float frameDelta;
 
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;

@@ -75,20 +75,10 @@ namespace UnityEngine
             return current + d / dist * maxDistanceDelta;
         }
 
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            float sq = vector.sqrMagnitude;
-            return sq > maxLength * maxLength ? vector / MathF.Sqrt(sq) * maxLength : vector;
-        }
-
-        // Critically damped spring towards target; velocity is kept by the caller.
+        // Critically damped spring towards target over this frame; velocity is kept by the caller.
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
+            float deltaTime = Time.deltaTime;
             if (deltaTime <= 0f)
             {
                 return current;
@@ -97,24 +87,21 @@ namespace UnityEngine
             float omega = 2f / smoothTime;
             float k = omega * deltaTime;
             float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-            Vector3 originalTarget = target;
-            Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
-            target = current - change;
+            Vector3 change = current - target;
             Vector3 temp = (currentVelocity + omega * change) * deltaTime;
             currentVelocity = (currentVelocity - omega * temp) * exp;
             Vector3 output = target + (change + temp) * exp;
             // Do not overshoot the target.
-            if (Dot(originalTarget - current, output - originalTarget) > 0f)
+            if (Dot(target - current, output - target) > 0f)
             {
-                output = originalTarget;
-                currentVelocity = (output - originalTarget) / deltaTime;
+                output = target;
+                currentVelocity = zero;
             }
             return output;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);

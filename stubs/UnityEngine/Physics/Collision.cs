@@ -80,18 +80,7 @@ namespace UnityEngine
         // Layer names come from the host's table (the project settings).
         public static int NameToLayer(string layerName)
         {
-            string[] names = Simulation.LayerNames;
-            if (names != null && !string.IsNullOrEmpty(layerName))
-            {
-                for (int i = 0; i < names.Length; i++)
-                {
-                    if (names[i] == layerName)
-                    {
-                        return i;
-                    }
-                }
-            }
-            return -1;
+            return string.IsNullOrEmpty(layerName) ? -1 : System.Array.IndexOf(Simulation.LayerNames, layerName);
         }
     }
 }

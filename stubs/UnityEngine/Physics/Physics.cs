@@ -74,10 +74,6 @@ namespace UnityEngine
             stepVelocity.Clear();
             foreach (Rigidbody rb in bodies)
             {
-                if (rb == null)
-                {
-                    continue;
-                }
                 if (!rb.isKinematic)
                 {
                     rb.Integrate(dt, gravity);
@@ -158,15 +154,15 @@ namespace UnityEngine
         private static List<Collider> LiveColliders(List<Rigidbody> bodies = null)
         {
             var list = new List<Collider>();
-            foreach (GameObject go in new List<GameObject>(Simulation.SceneObjects))
+            foreach (GameObject go in Simulation.SceneObjects)
             {
-                if (go == null || !go.activeInHierarchy)
+                if (!go.activeInHierarchy)
                 {
                     continue;
                 }
                 foreach (Collider c in go.GetComponents<Collider>())
                 {
-                    if (c != null && c.enabled)
+                    if (c.enabled)
                     {
                         list.Add(c);
                     }
@@ -357,11 +353,11 @@ namespace UnityEngine
             Rigidbody body = self.attachedRigidbody;
             if (go != null)
             {
-                Messages.Send(go, method, arg);
+                Simulation.Send(go, method, arg);
             }
             if (body != null && body.gameObject != null && !ReferenceEquals(body.gameObject, go))
             {
-                Messages.Send(body.gameObject, method, arg);
+                Simulation.Send(body.gameObject, method, arg);
             }
         }
 

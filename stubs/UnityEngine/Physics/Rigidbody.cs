@@ -92,8 +92,7 @@ namespace UnityEngine
             float w = angularVelocity.magnitude;
             if (w > 1e-6f)
             {
-                float degrees = w * dt * 57.29578f;
-                transform.rotation = Quaternion.AngleAxis(degrees, angularVelocity * (1f / w)) * transform.rotation;
+                transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, angularVelocity * (1f / w)) * transform.rotation;
             }
         }
     }

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // A material is the set of shader properties it was given and its enabled keywords.
-    // Host side: `new Material("Seed", "_Emission", "_Gradient")` declares float properties at 0
-    // and the main color "_Color" white; SetFloat/SetColor on a new name declares it too.
+    // A material is its main color, the float properties it was given and its enabled keywords.
+    // Host side: `new Material("Seed", "_Emission", "_Gradient")` declares float properties at 0;
+    // SetFloat on a new name declares it too. The color starts white.
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly HashSet<string> keywords = new HashSet<string>();
 
         // The renderer that made this copy by reading Renderer.material, if any.
@@ -18,7 +17,6 @@ namespace UnityEngine
         public Material(string name = "New Material", params string[] floatProperties)
         {
             this.name = name;
-            colors["_Color"] = Color.white;
             foreach (string p in floatProperties)
             {
                 floats[p] = 0f;
@@ -33,23 +31,15 @@ namespace UnityEngine
             {
                 floats[kv.Key] = kv.Value;
             }
-            foreach (KeyValuePair<string, Color> kv in source.colors)
-            {
-                colors[kv.Key] = kv.Value;
-            }
+            color = source.color;
             keywords.UnionWith(source.keywords);
         }
 
-        // The main color is the "_Color" property.
-        public Color color
-        {
-            get => GetColor("_Color");
-            set => SetColor("_Color", value);
-        }
+        public Color color { get; set; } = Color.white;
 
         public bool HasProperty(string name)
         {
-            return floats.ContainsKey(name) || colors.ContainsKey(name);
+            return floats.ContainsKey(name);
         }
 
         public void SetFloat(string name, float value)
@@ -60,16 +50,6 @@ namespace UnityEngine
         public float GetFloat(string name)
         {
             return floats.TryGetValue(name, out float v) ? v : 0f;
-        }
-
-        public void SetColor(string name, Color value)
-        {
-            colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            return colors.TryGetValue(name, out Color c) ? c : new Color(0f, 0f, 0f, 0f);
         }
 
         public void EnableKeyword(string keyword)

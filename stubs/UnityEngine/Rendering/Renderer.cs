@@ -7,41 +7,20 @@ namespace UnityEngine
     {
         public bool enabled = true;
 
-        [SerializeField] Material[] mats = new Material[0];
+        public Material sharedMaterial { get; set; }
 
-        public Material sharedMaterial
-        {
-            get => mats.Length > 0 ? mats[0] : null;
-            set => SetSlot(0, value);
-        }
-
-        // The first material as this renderer's own copy, made on first access.
+        // The shared material as this renderer's own copy, made on first access.
         public Material material
         {
-            get => Own(0);
-        }
-
-        Material Own(int i)
-        {
-            if (i >= mats.Length || mats[i] == null)
+            get
             {
-                return null;
+                Material m = sharedMaterial;
+                if (m != null && !ReferenceEquals(m.instanceOwner, this))
+                {
+                    sharedMaterial = new Material(m) { name = m.name + " (Instance)", instanceOwner = this };
+                }
+                return sharedMaterial;
             }
-            Material m = mats[i];
-            if (!ReferenceEquals(m.instanceOwner, this))
-            {
-                m = new Material(m) { name = m.name + " (Instance)", instanceOwner = this };
-                SetSlot(i, m);
-            }
-            return m;
-        }
-
-        void SetSlot(int i, Material m)
-        {
-            var copy = new Material[System.Math.Max(mats.Length, i + 1)];
-            mats.CopyTo(copy, 0);
-            copy[i] = m;
-            mats = copy;
         }
     }
 

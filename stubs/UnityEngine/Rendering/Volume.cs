@@ -1,32 +1,19 @@
 // Stand-in for the render pipeline's Volume, VolumeProfile and volume parameters (values only).
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine.Rendering
 {
     public class Volume : Behaviour
     {
         public VolumeProfile sharedProfile;
-        VolumeProfile instance;
 
-        // This volume's own copy of sharedProfile, made on first access (as the engine does).
-        public VolumeProfile profile
-        {
-            get
-            {
-                if (instance == null && sharedProfile != null)
-                {
-                    instance = sharedProfile.Copy();
-                }
-                return instance;
-            }
-        }
+        // The profile itself: nothing here keeps an asset apart from the scene, so no copy is made.
+        public VolumeProfile profile => sharedProfile;
     }
 
     public class VolumeProfile : ScriptableObject
     {
-        public List<VolumeComponent> components = new List<VolumeComponent>();
+        readonly List<VolumeComponent> components = new List<VolumeComponent>();
 
         public T Add<T>() where T : VolumeComponent, new()
         {
@@ -48,51 +35,13 @@ namespace UnityEngine.Rendering
             component = null;
             return false;
         }
-
-        internal VolumeProfile Copy()
-        {
-            var p = new VolumeProfile { name = name + "(Clone)" };
-            foreach (VolumeComponent c in components)
-            {
-                p.components.Add(c.Copy());
-            }
-            return p;
-        }
     }
 
     public class VolumeComponent : ScriptableObject
     {
-        IEnumerable<FieldInfo> Fields()
-        {
-            for (Type t = GetType(); t != typeof(ScriptableObject); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-                {
-                    yield return f;
-                }
-            }
-        }
-
-        // A copy whose parameters are copies too.
-        internal VolumeComponent Copy()
-        {
-            var c = (VolumeComponent)Activator.CreateInstance(GetType());
-            c.name = name;
-            foreach (FieldInfo f in Fields())
-            {
-                object v = f.GetValue(this);
-                f.SetValue(c, v is VolumeParameter p ? p.Copy() : v);
-            }
-            return c;
-        }
     }
 
-    public abstract class VolumeParameter
-    {
-        internal VolumeParameter Copy() => (VolumeParameter)MemberwiseClone();
-    }
-
-    public class VolumeParameter<T> : VolumeParameter
+    public class VolumeParameter<T>
     {
         protected T m_Value;
 
@@ -106,19 +55,10 @@ namespace UnityEngine.Rendering
             get => m_Value;
             set => m_Value = value;
         }
-
-        public static implicit operator T(VolumeParameter<T> p) => p.value;
-    }
-
-    public class FloatParameter : VolumeParameter<float>
-    {
-        public FloatParameter(float value) : base(value)
-        {
-        }
     }
 
     // Never below min.
-    public class MinFloatParameter : FloatParameter
+    public class MinFloatParameter : VolumeParameter<float>
     {
         public float min;
 
