@@ -45,25 +45,6 @@ namespace DG.Tweening
             get { return delay + Length; }
         }
 
-        public void Kill(bool complete = false)
-        {
-            if (killed)
-            {
-                return;
-            }
-            // Completing jumps to the end first (infinite loops have none).
-            if (complete && !done && loops >= 0)
-            {
-                Goto(Length);
-            }
-            Stop(true);
-        }
-
-        public bool IsPlaying()
-        {
-            return !killed && !done;
-        }
-
         // Whether the tween's target object was destroyed.
         internal bool TargetGone()
         {
@@ -286,6 +267,29 @@ namespace DG.Tweening
             {
                 t.killed = true;
             }
+        }
+    }
+
+    // Calls on a tween variable: extension methods, so a null tween does nothing.
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t == null || t.killed)
+            {
+                return;
+            }
+            // Completing jumps to the end first (infinite loops have none).
+            if (complete && !t.done && t.loops >= 0)
+            {
+                t.Goto(t.Length);
+            }
+            t.Stop(true);
+        }
+
+        public static bool IsPlaying(this Tween t)
+        {
+            return t != null && !t.killed && !t.done;
         }
     }
 

@@ -42,6 +42,14 @@ public class ObstacleTests : EngineTest
         Assert.True(Quaternion.Angle(spinner.transform.rotation, Quaternion.identity) < 0.1f);
         Simulation.Run(1f);
         Assert.True(Quaternion.Angle(spinner.transform.rotation, Quaternion.identity) > 10f);
+        float yaw = -1f;
+        Simulation.RunUntil(() =>
+        {
+            float now = spinner.transform.eulerAngles.y;
+            Assert.True(now != yaw || System.Math.Abs(Mathf.DeltaAngle(now, 0f)) < 0.1f, "stopped at " + now);
+            yaw = now;
+            return false;
+        }, 120f);
     }
 
     [Fact]

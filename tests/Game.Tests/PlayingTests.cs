@@ -244,16 +244,17 @@ public class PlayingTests : EngineTest
     public void P7_BalancesOnTheSlacklineAndFallsPastTheThreshold()
     {
         Slider slider = null;
+        HitProbe hits = null;
         var s = new PlayerScene(new Vector3(0, 1.5f, 0), more: p =>
         {
             var line = PlayerScene.Solid("Line", new Vector3(0, 0.25f, 0), new Vector3(1, 0.5f, 20), "Slackline");
+            hits = line.AddComponent<HitProbe>();
             PlayerScene.Child(line, "Dir", Vector3.zero);
             slider = p.Hud.SlacklineHUD.gameObject.AddComponent<Slider>();
             var ui = p.Hud.gameObject.AddComponent<SlackLine_Ui>();
             ui.balanceSlider = slider;
             ui.slacklineScript = p.Move.GetComponent<SlacklineScript>();
             ui.slacklineScript.slacklineDifficulty = 1f;
-            ui.slacklineScript.rotationSpeed = 5f;
             ui.slacklineScript.balanceSlider = slider;
         });
         var slack = s.Move.GetComponent<SlacklineScript>();
@@ -264,7 +265,7 @@ public class PlayingTests : EngineTest
         float drift = slack.balanceLevel;
         Assert.InRange(System.Math.Abs(drift), 0.1f, 1f);
         Assert.Equal(slider.value, drift);
-        Assert.Equal(drift * 5f, Mathf.DeltaAngle(0, s.Move.transform.eulerAngles.z), 1);
+        Assert.Equal(drift * 30f, Mathf.DeltaAngle(0, s.Move.transform.eulerAngles.z), 1);
         Simulation.Press(KeyCode.W);
         Simulation.Run(0.5f);
         Simulation.Release(KeyCode.W);
@@ -278,8 +279,12 @@ public class PlayingTests : EngineTest
         Assert.True(System.Math.Abs(slack.balanceLevel) < System.Math.Abs(before));
         Assert.True(Simulation.RunUntil(() => System.Math.Abs(slack.balanceLevel) >= 2f, 3f));
         Assert.NotEqual(System.Math.Sign(drift), System.Math.Sign(slack.balanceLevel));
+        Assert.Single(Simulation.Logs, l => l == "Log: onSlackline = true");
+        Assert.InRange(hits.Hardest, 0f, 1f);
         Simulation.Step();
         Assert.Equal(Vector3.zero, s.Body.velocity);
+        Simulation.Step();
+        Assert.InRange(hits.Hardest, 9f, 11f);
         Simulation.SetMouseDelta(Vector2.zero);
         Simulation.Release(KeyCode.W);
 
@@ -407,9 +412,11 @@ public class PlayingTests : EngineTest
     [Fact]
     public void AimCancelsAndDropPutsTheSeedDown()
     {
-        var s = new PlayerScene(new Vector3(0, 1, 0), true);
+        GameObject stone = null;
+        var s = new PlayerScene(new Vector3(0, 1, 0), true, p => stone = p.Box("Stone", "Stone", ItemType.Lift, new Vector3(0, 0.5f, -20)));
         var line = s.Move.GetComponent<LineRenderer>();
         Simulation.Run(2f);
+        stone.transform.position = new Vector3(0, 0.5f, -2);
         Tap(KeyCode.Mouse0);
         Assert.True(line.enabled && s.HitMarker.activeSelf);
         Tap(KeyCode.Mouse1);
@@ -423,6 +430,7 @@ public class PlayingTests : EngineTest
         Assert.Equal(0f, s.Hud.ThrowHUD.GetComponent<CanvasGroup>().alpha);
         Assert.InRange(s.Seed.transform.position.z, 1f, 2f);
         Assert.NotNull(s.Canvas.GetComponentInChildren<KeyInformation>());
+        Assert.DoesNotContain(Simulation.Logs, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -503,4 +511,12 @@ public class PlayingTests : EngineTest
         Assert.Equal(1, PlayerPrefs.GetInt("5_DoorMoved"));
         Assert.Equal(1, PlayerPrefs.GetInt("5"));
     }
+}
+
+// Keeps the hardest vertical hit the physics reports on its object.
+sealed class HitProbe : MonoBehaviour
+{
+    public float Hardest;
+
+    void OnCollisionStay(Collision c) => Hardest = System.Math.Max(Hardest, System.Math.Abs(c.relativeVelocity.y));
 }

@@ -11,7 +11,15 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        private Quaternion localRotationValue = Quaternion.identity;
+
+        // Kept normalized, as the engine keeps it.
+        public Quaternion localRotation
+        {
+            get => localRotationValue;
+            set => localRotationValue = Quaternion.From(System.Numerics.Quaternion.Normalize(value.N));
+        }
+
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent

@@ -12,8 +12,8 @@ namespace UnityEngine
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
-        // Boxes this close count as touching, so a resting body keeps its contact.
-        private const float ContactSlop = 0.001f;
+        // Boxes within both contact offsets (0.01 each by default) count as touching.
+        private const float ContactSlop = 0.02f;
         private const int ResolveIterations = 4;
 
         // A pair of colliders, the same whichever comes first, and whether it is a trigger pair.

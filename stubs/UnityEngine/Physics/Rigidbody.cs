@@ -49,15 +49,18 @@ namespace UnityEngine
             get { return transform.position; }
         }
 
-        // Forces act over one fixed step; impulses act at once.
+        // Velocity change from added forces, applied at the next physics step.
+        private Vector3 addedVelocity;
+
+        // Forces act over one fixed step, impulses whole; both wait for the next physics step.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             float m = mass > 0f ? mass : 1f;
             switch (mode)
             {
-                case ForceMode.Force: velocity += force * (Time.fixedDeltaTime / m); break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force * (1f / m); break;
+                case ForceMode.Force: addedVelocity += force * (Time.fixedDeltaTime / m); break;
+                case ForceMode.Acceleration: addedVelocity += force * Time.fixedDeltaTime; break;
+                case ForceMode.Impulse: addedVelocity += force * (1f / m); break;
             }
         }
 
@@ -74,9 +77,11 @@ namespace UnityEngine
             if (Frozen(RigidbodyConstraints.FreezePositionZ)) velocity.z = 0f;
         }
 
-        // One integration step: gravity, drag, constraints, then move and turn the transform.
+        // One integration step: added forces, gravity, drag, constraints, then move and turn the transform.
         internal void Integrate(float dt, Vector3 gravity)
         {
+            velocity += addedVelocity;
+            addedVelocity = new Vector3(0f, 0f, 0f);
             if (useGravity)
             {
                 velocity += gravity * dt;
