@@ -36,7 +36,7 @@ public class ProjectileThrow : MonoBehaviour
         {
             return;
         }
-        trajectoryPredictor.PlotTrajectory(objectToThrow.transform.position, ThrowVelocity(), objectToThrow.transform);
+        trajectoryPredictor.PlotTrajectory(objectToThrow.transform.position, ThrowVelocity(), objectToThrow);
         trajectoryPredictor.SetTrajectoryVisible(true);
     }
 

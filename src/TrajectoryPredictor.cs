@@ -1,7 +1,8 @@
 /*
- * Draws where a throw will go: the arc from a start point and velocity under Physics.gravity, one
- * point per fixed step, into the LineRenderer, cut where a segment first meets a collider, and
- * puts hitMarker there. Triggers, this object and the thrown object are passed through.
+ * Draws where a throw will go: the arc from a start point and velocity, one point per fixed step
+ * as the physics moves the body (gravity, then its drag, and the drag CubeBehavior gives a falling
+ * box), into the LineRenderer, cut where a segment first meets a collider, and puts hitMarker
+ * there. Triggers, this object and the thrown object are passed through.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,21 +28,38 @@ public class TrajectoryPredictor : MonoBehaviour
         SetTrajectoryVisible(false);
     }
 
-    public void PlotTrajectory(Vector3 start, Vector3 velocity, Transform ignore)
+    public void PlotTrajectory(Vector3 start, Vector3 velocity, Rigidbody body)
     {
         float dt = Time.fixedDeltaTime;
         Vector3 gravity = Physics.gravity;
         Vector3 hitPoint = Vector3.zero;
         bool hasHit = false;
+        float drag = body.drag;
+        CubeBehavior cube = body.GetComponent<CubeBehavior>();
 
         points.Clear();
         points.Add(start);
         for (int i = 1; i < maxPoints && !hasHit; i++)
         {
-            float t = i * dt;
-            Vector3 next = start + velocity * t + gravity * (0.5f * t * t);
-            hasHit = CastSegment(points[points.Count - 1], next, ignore, out hitPoint);
+            // One physics step: gravity, then the body's drag
+            velocity += gravity * dt;
+            velocity *= Mathf.Max(0f, 1f - drag * dt);
+            Vector3 next = points[points.Count - 1] + velocity * dt;
+            hasHit = CastSegment(points[points.Count - 1], next, body.transform, out hitPoint);
             points.Add(hasHit ? hitPoint : next);
+
+            // A falling box switches drag as CubeBehavior.FallSlowly does
+            if (cube != null && velocity.y < -cube.fallSpeed * 0.1f)
+            {
+                if (!cube.fallSlowly)
+                {
+                    drag = 0f;
+                }
+                else if (velocity.y > -cube.fallSpeed)
+                {
+                    drag = 3f;
+                }
+            }
         }
 
         lineRenderer.positionCount = points.Count;

@@ -47,11 +47,7 @@ public class PlayingTests : EngineTest
     public void P2_LiftsAimsAndThrowsAlongTheShownArc()
     {
         GameObject stone = null;
-        var s = new PlayerScene(new Vector3(0, 1, -3), more: p =>
-        {
-            stone = p.Box("Stone", "Stone", ItemType.Lift, new Vector3(0, 0.5f, 2));
-            stone.GetComponent<CubeBehavior>().fallSlowly = false;
-        });
+        var s = new PlayerScene(new Vector3(0, 1, -3), more: p => stone = p.Box("Stone", "Stone", ItemType.Lift, new Vector3(0, 1, 2)));
         var line = s.Move.GetComponent<LineRenderer>();
         var body = stone.GetComponent<Rigidbody>();
         Simulation.Press(KeyCode.W);
@@ -70,11 +66,11 @@ public class PlayingTests : EngineTest
         Tap(KeyCode.Mouse0);
         Assert.True(line.enabled && s.HitMarker.activeSelf && line.positionCount > 2);
         Vector3 near = s.HitMarker.transform.position;
-        Simulation.SetScroll(3f);
+        Simulation.SetScroll(5f);
         Simulation.Step();
         Vector3 far = s.HitMarker.transform.position;
         Assert.True(far.z > near.z + 1f);
-        Simulation.SetMouseDelta(new Vector2(100, 0));
+        Simulation.SetMouseDelta(new Vector2(300, 0));
         Simulation.Step();
         Simulation.SetMouseDelta(Vector2.zero);
         Simulation.Step();
@@ -86,7 +82,7 @@ public class PlayingTests : EngineTest
         Assert.False(body.isKinematic);
         Assert.True(Simulation.RunUntil(() => stone.transform.position.y < 0.55f, 3f));
         var landed = stone.transform.position - aimed;
-        Assert.InRange(new Vector2(landed.x, landed.z).magnitude, 0f, 1f);
+        Assert.InRange(new Vector2(landed.x, landed.z).magnitude, 0f, 0.3f);
     }
 
     [Fact]
@@ -407,6 +403,20 @@ public class PlayingTests : EngineTest
         Assert.True(s.Plays(21, anim.FallSound));
         Simulation.Run(1f);
         Assert.False(s.Plays(21, anim.FallSound));
+    }
+
+    [Fact]
+    public void FreshSeedLandsAtTheMarkerThoughItsDragChangesInTheFall()
+    {
+        var s = new PlayerScene(new Vector3(0, 1, 0), true);
+        Simulation.Run(2f);
+        Assert.Equal(0f, s.Move.seedRb.drag);
+        Tap(KeyCode.Mouse0);
+        Vector3 aimed = s.HitMarker.transform.position;
+        Tap(KeyCode.Mouse0);
+        Assert.True(Simulation.RunUntil(() => s.Seed.transform.position.y < 0.55f, 3f));
+        var landed = s.Seed.transform.position - aimed;
+        Assert.InRange(new Vector2(landed.x, landed.z).magnitude, 0f, 0.3f);
     }
 
     [Fact]
