@@ -113,7 +113,8 @@ static class Program
         info.kpad.AddComponent<Image>();
         info.keypad = Rect("Key", info.kpad.transform).gameObject.AddComponent<TextMeshProUGUI>();
         info.textObject = Rect("Text", prompt.transform).gameObject.AddComponent<TextMeshProUGUI>();
-        info.textObject.text = "E";
+        info.keypad.text = "E";
+        info.textObject.text = "Hold";
         Rect("Progress", prompt.transform).gameObject.AddComponent<Image>();
 
         GameObject ground = Obj("Ground", new Vector3(0, -0.5f, 10), null, "Ground");

@@ -40,7 +40,7 @@ public class KeyInformation : MonoBehaviour
     private void Update()
     {
         // Parse the text to a valid KeyCode
-        if (System.Enum.TryParse(textObject.text, out KeyCode parsedKey))
+        if (System.Enum.TryParse(keypad.text, out KeyCode parsedKey))
         {
             if (Input.GetKeyDown(parsedKey))
             {
@@ -61,8 +61,8 @@ public class KeyInformation : MonoBehaviour
         }
         else
         {
-            // Handle case where textObject.text is not a valid KeyCode
-            Debug.LogError("Invalid key code in textObject.text: " + textObject.text);
+            // Handle case where keypad.text is not a valid KeyCode
+            Debug.LogError("Invalid key code in keypad.text: " + keypad.text);
         }
     }
 }

@@ -80,7 +80,8 @@ public sealed class PlayerScene
             info.keypad = new GameObject("Key").AddComponent<TextMeshProUGUI>();
             info.keypad.transform.SetParent(info.kpad.transform);
             info.textObject = new GameObject("Text").AddComponent<TextMeshProUGUI>();
-            info.textObject.text = "E";
+            info.keypad.text = "E";
+            info.textObject.text = "Hold";
             info.textObject.transform.SetParent(Prompt.transform);
             new GameObject("Progress").AddComponent<Image>().transform.SetParent(Prompt.transform);
 

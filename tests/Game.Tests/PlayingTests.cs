@@ -54,8 +54,12 @@ public class PlayingTests : EngineTest
         Simulation.Run(0.5f);
         Simulation.Release(KeyCode.W);
         Simulation.Run(0.2f);
-        Assert.NotNull(s.Canvas.GetComponentInChildren<KeyInformation>());
-        PlayerScene.Hold(KeyCode.E, 2.1f);
+        var cap = s.Canvas.GetComponentInChildren<KeyInformation>().kpad.transform;
+        Simulation.Press(KeyCode.E);
+        Simulation.Run(0.6f);
+        Assert.Equal(-0.0025f, cap.localPosition.y, 4);
+        PlayerScene.Hold(KeyCode.E, 1.5f);
+        Assert.DoesNotContain(Simulation.Logs, l => l.StartsWith("Error"));
         Assert.True(s.Move.isLifting);
         Assert.True(body.isKinematic);
         Assert.NotNull(stone.GetComponent<Outline>());

@@ -161,21 +161,23 @@ public class TutorialTests : EngineTest
     }
 
     [Fact]
-    public void KeyCapNamedByTheTextSinksWhilePressed()
+    public void KeyCapSinksWhileItsKeyIsPressed()
     {
         BillboardUIManager manager = Prompts(out _);
-        manager.SpawnBillboardUI(Vector3.zero, KeyCode.E, "E");
+        manager.SpawnBillboardUI(Vector3.zero, KeyCode.R, "Rotate");
         var prompt = manager.worldSpaceCanvas.GetComponentInChildren<KeyInformation>();
-        Simulation.Press(KeyCode.E);
+        Simulation.Press(KeyCode.R);
         Simulation.Run(0.6f);
         Assert.Equal(-0.0025f, prompt.kpad.transform.localPosition.y, 4);
         Assert.Equal(new Color(0.702f, 0.702f, 0.702f, 1f), prompt.kpad.GetComponent<Image>().color);
-        Simulation.Release(KeyCode.E);
+        Simulation.Release(KeyCode.R);
         Simulation.Run(0.6f);
         Assert.Equal(0.1374f, prompt.kpad.transform.localPosition.y, 4);
-        prompt.textObject.text = "Lift";
+        Assert.Equal(Color.white, prompt.kpad.GetComponent<Image>().color);
+        Assert.False(Kit.Logged("Invalid key code"));
+        prompt.keypad.text = "Rotate";
         Simulation.Step();
-        Assert.True(Kit.Logged("Invalid key code in textObject.text: Lift"));
+        Assert.True(Kit.Logged("Invalid key code in keypad.text: Rotate"));
     }
 
     [Fact]
