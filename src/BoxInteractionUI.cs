@@ -72,9 +72,10 @@ public class BoxInteractionUI : MonoBehaviour
         {
             // With no prompt present and the player still inside with empty hands, stops any fade
             // and restores the last alpha and fill values.
-            if (onPlayerStay && !playerMovement.isLifting && !playerMovement.isHoldingObject)
+            if (onPlayerStay && !playerMovement.isLifting && !playerMovement.isHoldingObject && dissolveTween != null)
             {
                 dissolveTween.Kill();
+                dissolveTween = null; // reset once, not every frame
                 ResetBillboardUI();
             }
         }

@@ -46,7 +46,7 @@ public class BridgeBendingController : MonoBehaviour
                 Transform segment = bridgeSegments[i];
                 if (segment != transform) // Skip the parent bridge object
                 {
-                    Vector3 segmentPosition = segment.position;
+                    Vector3 segmentPosition = originalPositions[i]; // bend from the rest position, not the moved one
                     float distance = Vector3.Distance(playerPosition, segmentPosition);
 
                     if (distance < influenceRadius)

@@ -30,8 +30,8 @@ public class CamRoy : MonoBehaviour
             Ray ray = new Ray(transform.position, dir);
             RaycastHit hit;
             // If the player is the first hit, nothing blocks the view, so the last remembered
-            // fader is turned off. Any other hit that has an ObjectFader is turned on and
-            // remembered.
+            // fader is turned off. Any other hit turns the remembered fader off, and its own
+            // ObjectFader, if any, is turned on and remembered.
             if (Physics.Raycast(ray, out hit))
             {
                 if (hit.collider == null) { return; }
@@ -41,7 +41,9 @@ public class CamRoy : MonoBehaviour
                 }
                 else
                 {
-                    _fader = hit.collider.gameObject.GetComponent<ObjectFader>();
+                    ObjectFader fader = hit.collider.gameObject.GetComponent<ObjectFader>();
+                    if (_fader != null && _fader != fader) _fader.DoFade = false;
+                    _fader = fader;
                     if (_fader != null) _fader.DoFade = true;
                 }
             }

@@ -13,7 +13,7 @@ public class CameraCinematic : MonoBehaviour
         if (elapsedTime < moveDuration)
         {
             // Move the camera forward along the Z axis
-            transform.position += new Vector3(-moveSpeed * 0, 0, Time.deltaTime);
+            transform.position += new Vector3(0, 0, moveSpeed * Time.deltaTime);
             elapsedTime += Time.deltaTime;
         }
     }

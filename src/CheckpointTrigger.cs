@@ -310,7 +310,7 @@ public class CheckpointTrigger : MonoBehaviour
 
         if (hasActivated)
         {
-            yield return null;
+            yield break;
         }
 
         // Check if this is the checkpoint with ID 5

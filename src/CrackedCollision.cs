@@ -27,7 +27,7 @@ public class CrackedCollision : MonoBehaviour
         {
             collisionCount++;
 
-            if (collisionCount >= countToSimulatePhysics)
+            if (collisionCount == countToSimulatePhysics) // shatters once
             {
                 EnablePhysicsOnChildren();
                 StartCoroutine(DisableCollidersAfterDelay());

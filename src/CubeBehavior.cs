@@ -135,6 +135,7 @@ public class CubeBehavior : MonoBehaviour
         }
         else
         {
+            rb.drag = 0; // the fall has ended: normal drag again
             // Deactivate parachute
             if (parachute != null)
             {
@@ -242,9 +243,9 @@ public class CubeBehavior : MonoBehaviour
 
         isInWater = true;
         AdjustColliderSize(true);
-        if (meshCollider != null)
+        if (meshCollider != null && rb.isKinematic)
         {
-            meshCollider.convex = false; // Ensure mesh collider is non-convex when in water
+            meshCollider.convex = false; // Non-convex in water only on a kinematic body; a dynamic one needs a convex collider
             Debug.Log("MeshCollider convex disabled");
         }
     }

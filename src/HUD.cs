@@ -26,9 +26,9 @@ public class HUD : MonoBehaviour
             Destroy(gameObject);
         }
 
-        throwCanvasGroup = ThrowHUD.GetComponent<CanvasGroup>() ?? ThrowHUD.gameObject.AddComponent<CanvasGroup>();
-        slacklineCanvasGroup = SlacklineHUD.GetComponent<CanvasGroup>() ?? SlacklineHUD.gameObject.AddComponent<CanvasGroup>();
-        sliderCanvasGroup = SliderHUD.GetComponent<CanvasGroup>() ?? SliderHUD.gameObject.AddComponent<CanvasGroup>();
+        throwCanvasGroup = ThrowHUD.GetComponent<CanvasGroup>() != null ? ThrowHUD.GetComponent<CanvasGroup>() : ThrowHUD.gameObject.AddComponent<CanvasGroup>();
+        slacklineCanvasGroup = SlacklineHUD.GetComponent<CanvasGroup>() != null ? SlacklineHUD.GetComponent<CanvasGroup>() : SlacklineHUD.gameObject.AddComponent<CanvasGroup>();
+        sliderCanvasGroup = SliderHUD.GetComponent<CanvasGroup>() != null ? SliderHUD.GetComponent<CanvasGroup>() : SliderHUD.gameObject.AddComponent<CanvasGroup>();
     }
 
     // When the player pull out its throwing state

@@ -57,7 +57,7 @@ public class KeybindInformation : MonoBehaviour, IPointerEnterHandler, IPointerE
 
 
     /// <summary>
-    /// Kept so OnDisable can dispose of a rebind that is still held; the complete and cancel
+    /// Kept so OnDisable can cancel and dispose of a rebind that is still held; the complete and cancel
     /// callbacks dispose of it themselves.
     /// </summary>
     public InputActionRebindingExtensions.RebindingOperation rebindOperation; // Rebinding operation object
@@ -127,7 +127,7 @@ public class KeybindInformation : MonoBehaviour, IPointerEnterHandler, IPointerE
                 if (action.bindings[0].isComposite)
                 {
                     // Only get bindings that are part of a composite
-                    var compositeBindings = action.bindings.Where(b => b.isPartOfComposite).Select(b => new { Path = b.path, Name = b.name }).ToList();
+                    var compositeBindings = action.bindings.Where(b => b.isPartOfComposite).Select(b => new { Path = b.effectivePath, Name = b.name }).ToList();
 
                     // Only parts named Up, Down, Left or Right are written, each on its own line
                     // in binding order; parts with other names add nothing.
@@ -346,11 +346,12 @@ public class KeybindInformation : MonoBehaviour, IPointerEnterHandler, IPointerE
     }
 
     /// <summary>
-    /// Ends a rebind operation that is still held when the component is disabled.
+    /// Cancels and ends a rebind operation that is still held when the component is disabled.
     /// </summary>
     private void OnDisable()
     {
-        // Dispose of the rebind operation when the component is disabled
+        // Cancel a rebind still waiting, so its callback re-enables the action, then dispose of it
+        rebindOperation?.Cancel();
         rebindOperation?.Dispose();
     }
 }

@@ -60,7 +60,7 @@ public class LightningTrigger : MonoBehaviour
 
         // Tentukan posisi spawn
         Vector3 spawnPosition;
-        if (strikeCount >= guaranteedHitAfterStrikes)
+        if (strikeCount + 1 >= guaranteedHitAfterStrikes) // this strike is counted below
         {
             // Guaranteed hit, spawn di atas Player
             spawnPosition = new Vector3(player.transform.position.x, spawnHeight, player.transform.position.z);

@@ -23,7 +23,7 @@ public class NinjaWarriorBowling : MonoBehaviour
         objectToMove.DOMoveZ(originalPosition.z + moveDistance, moveDuration).SetEase(Ease.InOutQuad);
 
         // Rotasi objek secara bersamaan dengan pergerakan.
-        objectToMove.DORotate(new Vector3(originalRotation.eulerAngles.x - rotationAngle, originalRotation.eulerAngles.y, originalRotation.eulerAngles.z), moveDuration, RotateMode.LocalAxisAdd)
+        objectToMove.DORotate(new Vector3(-rotationAngle, 0, 0), moveDuration, RotateMode.LocalAxisAdd)
             .SetEase(Ease.InOutQuad)
             .OnComplete(() =>
             {

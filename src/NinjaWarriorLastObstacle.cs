@@ -15,6 +15,7 @@ public class NinjaWarriorLastObstacle : MonoBehaviour
     public float startDelay = 2f; // Jeda sebelum mulai bergerak
 
     private Vector3 originalPosition; // Posisi awal objek
+    private bool isMoving; // Urutan gerak sedang berjalan
 
     void Start()
     {
@@ -27,7 +28,7 @@ public class NinjaWarriorLastObstacle : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Player"))
+        if (other.CompareTag("Player") && !isMoving)
         {
             // Mulai pergerakan setelah jeda
             StartCoroutine(DelayedMoveObject());
@@ -38,6 +39,7 @@ public class NinjaWarriorLastObstacle : MonoBehaviour
     {
         if (targetObject == null)
             yield break;
+        isMoving = true;
 
         // Jeda sebelum mulai bergerak
         yield return new WaitForSeconds(startDelay);
@@ -48,7 +50,7 @@ public class NinjaWarriorLastObstacle : MonoBehaviour
             if (canMoveY)
             {
                 // Gerak ke bawah
-                targetObject.transform.DOMoveY(moveY, moveDurationY).SetEase(Ease.InCubic).OnComplete(() =>
+                targetObject.transform.DOMoveY(originalPosition.y + moveY, moveDurationY).SetEase(Ease.InCubic).OnComplete(() =>
                 {
                     // Setelah selesai bergerak ke bawah, mulai coroutine untuk kembali ke posisi awal
                     StartCoroutine(ReturnToOriginalPosition());
@@ -82,5 +84,6 @@ public class NinjaWarriorLastObstacle : MonoBehaviour
         }
 
         targetObject.transform.position = originalPosition;
+        isMoving = false;
     }
 }

@@ -15,6 +15,7 @@ public class NinjaWarriorTrueOrFake : MonoBehaviour
 
     private Vector3 originalPosition; // Posisi awal untuk originalPositionObject
     private Coroutine triggerCoroutine; // Coroutine untuk trigger tertentu
+    private bool isPlayerOn; // Player masih di atas platform
     void Start()
     {
 
@@ -39,15 +40,23 @@ public class NinjaWarriorTrueOrFake : MonoBehaviour
     {
         if (other.CompareTag("Player"))
         {
-            // Hitung posisi baru pada sumbu Y
-            Vector3 targetPosition = originalPositionObject.position + new Vector3(0, moveDistance, 0);
+            isPlayerOn = true;
+            // Hitung posisi baru pada sumbu Y dari posisi awal
+            Vector3 targetPosition = originalPosition + new Vector3(0, moveDistance, 0);
 
             // Objek kedua berpindah ke posisi target pada sumbu Y, lalu kembali dengan delay
             originalPositionObject.DOMove(targetPosition, duration).OnComplete(() =>
             {
                 // Delay sebelum kembali ke posisi awal
                 originalPositionObject.DOMove(originalPosition, duration).SetDelay(delayBeforeReturning);
-                triggerCoroutine = StartCoroutine(MoveAfterDelay());
+                if (isPlayerOn)
+                {
+                    if (triggerCoroutine != null)
+                    {
+                        StopCoroutine(triggerCoroutine); // Hanya satu coroutine yang berjalan
+                    }
+                    triggerCoroutine = StartCoroutine(MoveAfterDelay());
+                }
             });
 
             
@@ -57,6 +66,10 @@ public class NinjaWarriorTrueOrFake : MonoBehaviour
     private void OnTriggerExit(Collider other)
     {
         // Jika keluar dari trigger tertentu, hentikan coroutine
+        if (other.CompareTag("Player"))
+        {
+            isPlayerOn = false;
+        }
         if (other.CompareTag("Player") && triggerCoroutine != null)
         {
             StopCoroutine(triggerCoroutine);
@@ -69,7 +82,7 @@ public class NinjaWarriorTrueOrFake : MonoBehaviour
         yield return new WaitForSeconds(3f);
 
         // Hitung posisi baru pada sumbu Y
-        Vector3 targetPosition = originalPositionObject.position + new Vector3(0, moveDistanceCollapse, 0);
+        Vector3 targetPosition = originalPosition + new Vector3(0, moveDistanceCollapse, 0);
 
         // Objek kedua berpindah ke posisi target pada sumbu Y, lalu kembali dengan delay
         originalPositionObject.DOMove(targetPosition, durationCollapse).OnComplete(() =>

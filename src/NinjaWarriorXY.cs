@@ -20,7 +20,9 @@ public class NinjaWarriorXY : MonoBehaviour
     {
         if (other.CompareTag("Player"))
         {
-            Vector3 currentPos = objectToMove.transform.position;
+            // Always from the original position; a sequence still running is dropped
+            Vector3 currentPos = originalPosition;
+            objectToMove.transform.DOKill();
 
             // Move up first, then move left after a delay, and finally return to original position.
             objectToMove.transform.DOMoveY(currentPos.y + moveUpDistance, moveDuration).OnComplete(() =>

@@ -22,8 +22,10 @@ public class NinjaWarriorY : MonoBehaviour
             direction = Mathf.Clamp(direction, -1, 1);
             transform.Rotate(0, direction * rotationSpeed * Time.deltaTime, 0);
 
-            if (Quaternion.Angle(transform.rotation, originalRotation) < 0.1f && useStopAndWait)
+            // Berhenti saat sudut awal dilewati: dalam setengah langkah frame ini
+            if (Quaternion.Angle(transform.rotation, originalRotation) < Mathf.Max(0.1f, Mathf.Abs(rotationSpeed * Time.deltaTime) / 2f) && useStopAndWait)
             {
+                transform.rotation = originalRotation;
                 StartCoroutine(StopAndWait());
             }
         }
@@ -31,10 +33,8 @@ public class NinjaWarriorY : MonoBehaviour
 
     IEnumerator StopAndWait()
     {
-        isRotating = false;
         isWaiting = true;
         yield return new WaitForSeconds(3f);
-        isRotating = true;
         isWaiting = false;
     }
 

@@ -39,6 +39,7 @@ public class PanelFadeController : MonoBehaviour
 
     private void FadeIn()
     {
+        panelCanvasGroup.DOKill(); // a fade-out still running would hide the panel when it ends
         panelCanvasGroup.DOFade(1, fadeDuration).SetEase(Ease.InOutQuad);
     }
 }

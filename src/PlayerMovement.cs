@@ -186,6 +186,7 @@ public class PlayerMovement : MonoBehaviour
                     HUD.instance.ToggleSliderHUD(true);
                     isHoldingObject = true;
                     Debug.Log("gass");
+                    massEffectRef = _currentBox.GetComponent<CubeBehavior>().massMoveEffect;
                     StoreCube(_currentBox.GetComponent<Rigidbody>());
                     _currentBox.GetComponent<CubeBehavior>()?.GrabCube();
                     break;
@@ -510,7 +511,7 @@ public class PlayerMovement : MonoBehaviour
         }
 
         UpdateCurrentObject(ItemType.Lift);
-        if (_currentBox.CompareTag("Seed") || _currentBox.CompareTag("Stone"))
+        if (_currentBox != null && (_currentBox.CompareTag("Seed") || _currentBox.CompareTag("Stone")))
         {
             if (context.performed && _currentBox != null)
             {
@@ -595,6 +596,7 @@ public class PlayerMovement : MonoBehaviour
             else
             {
                 UpdateCurrentObject(ItemType.Control);
+                if (_currentBox != null)
                 {
                     _currentBox.transform.Find("TriggerRange").GetComponent<BoxInteractionUI>().press = 2;
                 }

@@ -36,6 +36,7 @@ public class PopUpController : MonoBehaviour
     {
         // Aktifkan pop-up UI
         popupUI.SetActive(true);
+        popupUI.transform.DOKill(); // Hentikan animasi turun yang masih berjalan
         // Lakukan animasi naik dan berhenti ditengah
         popupUI.transform.DOLocalMoveY(0f, animationDuration).SetEase(Ease.OutBounce);
     }

@@ -15,6 +15,7 @@ public class PressurePlate : MonoBehaviour
 
     private Vector3[] initialPositions;
     private bool isInTrigger = false;
+    private Coroutine moveBackCoroutine;
 
     void Start()
     {
@@ -36,6 +37,10 @@ public class PressurePlate : MonoBehaviour
             {
                 isInTrigger = true;
                 Debug.Log("Move");
+                if (moveBackCoroutine != null)
+                {
+                    StopCoroutine(moveBackCoroutine); // Pelat ditekan lagi sebelum waktu tunggu habis
+                }
                 StartCoroutine(MoveObjects());
 
                 if (isUseWaitTime)
@@ -57,7 +62,7 @@ public class PressurePlate : MonoBehaviour
         {
             StartCoroutine(CheckExitAfterDelay(other));
         }
-        else
+        else if (isInTrigger)
         {
             KeepObjectsAtMoveDistance(); // Pastikan objek tetap di tempat setelah pintu terbuka
             windCollider.enabled = false;
@@ -93,7 +98,7 @@ public class PressurePlate : MonoBehaviour
             {
                 Debug.Log("Moving objects back...");
                 isInTrigger = false;
-                StartCoroutine(WaitAndMoveBack());
+                moveBackCoroutine = StartCoroutine(WaitAndMoveBack());
             }
         }
         else

@@ -9,6 +9,7 @@ public class PressurePlateLvl2 : MonoBehaviour
     public float moveDurationToStartingPosition = 1f; // Durasi gerakan ke posisi awal
 
     private Vector3 originalPosition; // Posisi awal objek
+    private int objectsOnPlate; // Jumlah Player dan batu di atas pelat
 
     void Start()
     {
@@ -21,15 +22,16 @@ public class PressurePlateLvl2 : MonoBehaviour
         if (other.CompareTag("Player") || other.CompareTag("Batu"))
         {
             // Panggil fungsi untuk memindahkan objek ke posisi target
+            objectsOnPlate++;
             MoveObjectToTarget();
         }
     } 
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.CompareTag("Player") || other.CompareTag("Batu"))
+        if ((other.CompareTag("Player") || other.CompareTag("Batu")) && --objectsOnPlate == 0)
         {
-            // Panggil fungsi untuk memindahkan objek ke posisi awal
+            // Panggil fungsi untuk memindahkan objek ke posisi awal saat pelat kosong
             MoveObjectBack();
         }
     }

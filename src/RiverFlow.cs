@@ -7,6 +7,8 @@ public class RiverFlow : MonoBehaviour
     public GameObject splashVFX;
 
     [Tooltip("The direction of the river flow.")]
+    public FlowDirection flowDirection;
+
     private void OnCollisionEnter(Collision collision)
     {
         // Iterasi melalui semua kontak

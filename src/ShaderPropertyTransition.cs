@@ -30,6 +30,10 @@ public class ShaderPropertyTransition : MonoBehaviour
         {
             StopCoroutine(transitionCoroutine); // Hentikan coroutine lama jika ada
         }
+        if (revertCoroutine != null)
+        {
+            StopCoroutine(revertCoroutine); // Hentikan revert yang masih berjalan
+        }
         transitionCoroutine = StartCoroutine(GradientTransitionCoroutine()); // Mulai transisi _Gradient terlebih dahulu
     }
 
@@ -39,6 +43,10 @@ public class ShaderPropertyTransition : MonoBehaviour
         if (transitionCoroutine != null)
         {
             StopCoroutine(transitionCoroutine); // Hentikan coroutine lama jika ada
+        }
+        if (revertCoroutine != null)
+        {
+            StopCoroutine(revertCoroutine); // Hentikan revert yang masih berjalan
         }
         transitionCoroutine = StartCoroutine(GradientTransitionCoroutine(true)); // Mulai transisi tanpa revert
     }
@@ -66,7 +74,7 @@ public class ShaderPropertyTransition : MonoBehaviour
         Debug.Log("Gradient Transition Complete");
 
         // Setelah _Gradient selesai, mulai transisi pada materialForValue
-        yield return StartCoroutine(ValueTransitionCoroutine(noRevert));
+        yield return ValueTransitionCoroutine(noRevert); // nested here, so stopping this coroutine stops it too
     }
 
     // Coroutine untuk transisi dari 0 ke 1 pada _Value dan _Emission di materialForValue

@@ -19,6 +19,8 @@ public class SoundManager : MonoBehaviour
 
     private AudioSource oneShotSource;
     private AudioSource loopedSFXSource;
+    private float loopedVolume; // the looped source's full volume
+    private Coroutine fadeOutCoroutine;
 
     private AudioClip currentMusic;
     private string lastNameAudioclip = "None";
@@ -49,6 +51,7 @@ public class SoundManager : MonoBehaviour
         loopedSFXSource = gameObject.AddComponent<AudioSource>();
         loopedSFXSource.outputAudioMixerGroup = sfxMixer;
         loopedSFXSource.loop = false; // Set this to false initially
+        loopedVolume = loopedSFXSource.volume;
 
         instance = this;
 
@@ -56,10 +59,13 @@ public class SoundManager : MonoBehaviour
 
         musicClip = GetRandomAudio(); //generate the random song
 
-        musicSource.PlayOneShot(musicClip[0]); //play the first one
-        currentMusic = musicClip[0]; //store the current song
+        if (backgroundMusic == null) //with background music, Update starts the playlist when it ends
+        {
+            musicSource.PlayOneShot(musicClip[0]); //play the first one
+            currentMusic = musicClip[0]; //store the current song
 
-        Debug.Log("music " + musicClip[0].name + " playing");
+            Debug.Log("music " + musicClip[0].name + " playing");
+        }
     }
 
     private void Update()
@@ -148,6 +154,11 @@ public class SoundManager : MonoBehaviour
         if (index >= 0 && index < audioClips.Length)
         {
             loopedSFXSource.mute = false; //resume the volume
+            if (fadeOutCoroutine != null)
+            {
+                StopCoroutine(fadeOutCoroutine); // a fade still running would stop this loop
+            }
+            loopedSFXSource.volume = loopedVolume;
 
             AudioClip clip = audioClips[index];
 
@@ -166,12 +177,16 @@ public class SoundManager : MonoBehaviour
 
     public void StopLoopedSFX()
     {
-        StartCoroutine(FadeOutLoopedSFX()); 
+        if (fadeOutCoroutine != null)
+        {
+            StopCoroutine(fadeOutCoroutine);
+        }
+        fadeOutCoroutine = StartCoroutine(FadeOutLoopedSFX());
     }
 
     private IEnumerator FadeOutLoopedSFX()
     {
-        float startVolume = loopedSFXSource.volume;
+        float startVolume = loopedVolume;
 
         float fadeDuration = 0.5f;
 

@@ -18,6 +18,7 @@ public class Totem : MonoBehaviour
     private Renderer gameObject1Renderer;
     private Renderer gameObject2Renderer;
     private Renderer coreRenderer;
+    private bool isMoving; // StartMovementAndRotation hanya berjalan sekali
 
     void Start()
     {
@@ -40,6 +41,12 @@ public class Totem : MonoBehaviour
 
     public void StartMovementAndRotation()
     {
+        if (isMoving)
+        {
+            return;
+        }
+        isMoving = true;
+
         // Mengambil komponen Renderer dari masing-masing GameObject
         gameObject1Renderer = gameObject1.GetComponent<Renderer>();
         gameObject2Renderer = gameObject2.GetComponent<Renderer>();

@@ -264,6 +264,9 @@ public class MenuTests : EngineTest
         Tap(KeyCode.B);
         Assert.Equal(("B", false), (jump.bindText.text, jump.isRebinding));
         Assert.Equal(new[] { true, false, false }, Shapes(jump));
+        Simulation.Click(move.gameObject);
+        Tap(KeyCode.I);
+        Assert.StartsWith("Up: I [Keyboard]\nDown: S", move.bindText.text);
 
         reset.DefaultBtn();
         Assert.Equal("Space", jump.bindText.text);
@@ -287,6 +290,9 @@ public class MenuTests : EngineTest
         Simulation.Run(0.35f);
         Assert.Equal(("Space", false), (jump.bindText.text, jump.isRebinding));
         Assert.Equal((1f, 2.5959f, 1f), (pad.localScale.x, pad.localPosition.y, pad.GetComponent<Image>().color.r));
+        Simulation.Click(jump.gameObject);
+        jump.enabled = false; // the menu closes mid-rebind
+        Assert.False(jump.isRebinding || !jump.inputActions.FindAction("Jump").enabled);
     }
 
     [Fact]

@@ -33,6 +33,7 @@ public class ObstacleTests : EngineTest
         {
             spinner = Kit.Box("Spinner", Vector3.zero).AddComponent<NinjaWarriorY>();
             spinner.transform.localScale = new Vector3(4, 1, 4);
+            spinner.rotationSpeed = 77f; // frames step past the start angle
             player = Kit.Box("Player", new Vector3(0, 1, 0), "Player", body: true, kinematic: false);
         });
         Simulation.Run(1f);
@@ -83,6 +84,7 @@ public class ObstacleTests : EngineTest
         {
             bowling = Kit.Box("Zone", Vector3.zero, trigger: true).AddComponent<NinjaWarriorBowling>();
             bowling.objectToMove = ball = new GameObject("Ball").transform;
+            ball.rotation = Quaternion.Euler(0, 90, 0);
             bowling.moveDuration = 1f;
             player = Kit.Box("Player", Far, "Player", body: true);
         });
@@ -92,10 +94,10 @@ public class ObstacleTests : EngineTest
         Assert.Equal(0f, ball.position.z);
         Simulation.Run(1.2f);
         Assert.Equal(-90f, ball.position.z, 3);
-        Assert.True(Quaternion.Angle(ball.rotation, Quaternion.identity) > 170f);
+        Assert.True(Quaternion.Angle(ball.rotation, Quaternion.Euler(0, 90, 0) * Quaternion.Euler(180, 0, 0)) < 0.5f);
         Simulation.Run(6.1f);
         Assert.Equal(0f, ball.position.z, 3);
-        Assert.True(Quaternion.Angle(ball.rotation, Quaternion.identity) < 0.5f);
+        Assert.True(Quaternion.Angle(ball.rotation, Quaternion.Euler(0, 90, 0)) < 0.5f);
     }
 
     [Fact]
@@ -276,6 +278,13 @@ public class ObstacleTests : EngineTest
         Assert.Equal(0f, a.position.y, 3);
         Assert.Equal(0f, b.position.y, 3);
         Assert.False(wind.enabled);
+        player.transform.position = Vector3.zero;
+        Simulation.Run(2f);
+        player.transform.position = Far;
+        Simulation.Run(0.5f);
+        player.transform.position = Vector3.zero; // back on before the wait ends
+        Simulation.Run(3f);
+        Assert.Equal(2f, a.position.y, 3);
     }
 
     [Fact]
@@ -316,17 +325,24 @@ public class ObstacleTests : EngineTest
     [Fact]
     public void PressurePlateLvl2RaisesWhileAPlayerOrStoneIsOn()
     {
-        GameObject gate = null, stone = null;
+        GameObject gate = null, stone = null, player = null;
         Simulation.Build(() =>
         {
             Kit.Box("Plate", Vector3.zero, trigger: true).AddComponent<PressurePlateLvl2>().objectToMove = gate = new GameObject("Gate");
             stone = Kit.Box("Stone", Far, "Batu", body: true);
+            player = Kit.Box("Player", Far, "Player", body: true);
         });
         Simulation.Step();
         stone.transform.position = Vector3.zero;
         Simulation.Run(2.1f);
         Assert.Equal(20f, gate.transform.position.y, 3);
+        player.transform.position = Vector3.zero;
+        Simulation.Run(0.1f);
         stone.transform.position = Far;
+        Simulation.Run(0.5f);
+        Assert.Equal(20f, gate.transform.position.y, 3); // the player is still on
+        Simulation.Run(1.5f);
+        player.transform.position = Far;
         Simulation.Run(1.1f);
         Assert.Equal(0f, gate.transform.position.y, 3);
     }
@@ -412,7 +428,7 @@ public class ObstacleTests : EngineTest
     }
 
     [Fact]
-    public void LightningStunsThePlayerOnTheStrikeAfterTheGuaranteedCount()
+    public void LightningStunsThePlayerOnTheGuaranteedStrike()
     {
         Random.InitState(7);
         Storm(out GameObject player, 3);
@@ -424,8 +440,8 @@ public class ObstacleTests : EngineTest
         Assert.Equal(10f, bolt.transform.position.y);
         Assert.InRange(bolt.transform.position.x, -14f, 16f);
         Simulation.Run(2f);
-        Assert.True(input.enabled); // the third strike still falls at random
-        Assert.True(Simulation.RunUntil(() => !input.enabled, 1.1f));
+        Assert.True(input.enabled); // two strikes fell at random
+        Assert.True(Simulation.RunUntil(() => !input.enabled, 0.2f)); // the third is aimed at the player
         Simulation.Run(2.1f);
         Assert.True(input.enabled);
     }
@@ -613,7 +629,8 @@ public class ObstacleTests : EngineTest
         Assert.Equal(0f, ground.material.GetFloat("_Dissolve"), 3);
         Assert.Equal(2f, block.transform.position.y, 2);
         Assert.Equal(0.5f, core.GetComponent<Renderer>().material.GetFloat("_Gradient"), 3);
-        Simulation.Run(1.1f);
+        surface.totem.StartMovementAndRotation(); // a second call starts nothing more
+        Assert.False(Simulation.RunUntil(() => block.transform.position.y > 3.01f, 1.1f));
         Assert.Equal(1f, gradient.GetFloat("_Gradient"));
         Assert.Equal(0f, grow.material.GetFloat("_Scale"), 3);
         Assert.False(sparks.isPlaying);

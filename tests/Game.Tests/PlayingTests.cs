@@ -209,6 +209,9 @@ public class PlayingTests : EngineTest
         Assert.NotNull(crate.GetComponent<Outline>());
         Assert.Equal(RigidbodyConstraints.FreezeRotation, crate.GetComponent<Rigidbody>().constraints);
         Assert.Equal(1f, s.Hud.SliderHUD.GetComponent<CanvasGroup>().alpha);
+        Simulation.Press(KeyCode.W);
+        Simulation.Run(0.3f);
+        Assert.True(crate.transform.position.z > 5.2f); // the restored hold pushes the box
     }
 
     [Fact]
@@ -525,6 +528,28 @@ public class PlayingTests : EngineTest
         Assert.Equal(1, PlayerPrefs.GetInt("5_DoorMoved"));
         Assert.Equal(1, PlayerPrefs.GetInt("5"));
     }
+
+    [Fact]
+    public void CheckpointActivatesOnceThoughEIsHeldOn()
+    {
+        new PlayerScene(new Vector3(0, 1, 0), true, p => p.Checkpoint(1, new Vector3(0, 1.5f, 1)));
+        Simulation.Run(2f);
+        PlayerScene.Hold(KeyCode.E, 5f);
+        Simulation.Run(4f);
+        Assert.Single(Simulation.Logs, "Log: Called SurfaceInput on: Surface");
+    }
+
+    [Fact]
+    public void PickUpAndGrabWithNoBoxInRangeDoNothing()
+    {
+        var s = new PlayerScene(new Vector3(0, 1, 0));
+        Simulation.Run(0.2f);
+        Tap(KeyCode.E);
+        Tap(KeyCode.F);
+        Simulation.Run(0.2f);
+        Assert.False(s.Move.isLifting || s.Move.isHoldingObject);
+        Assert.DoesNotContain(Simulation.Logs, l => l.StartsWith("Error"));
+    }
 }
 
 // Keeps the hardest vertical hit the physics reports on its object.
@@ -533,4 +558,5 @@ sealed class HitProbe : MonoBehaviour
     public float Hardest;
 
     void OnCollisionStay(Collision c) => Hardest = System.Math.Max(Hardest, System.Math.Abs(c.relativeVelocity.y));
+
 }

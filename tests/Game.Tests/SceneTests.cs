@@ -145,9 +145,9 @@ public class SceneTests : EngineTest
         Simulation.Build(() => cinematic = Add<CameraCinematic>());
         cinematic.moveDuration = 2f;
         Simulation.Run(1f);
-        Assert.InRange(cinematic.transform.position.z, 0.9f, 1.1f);
+        Assert.InRange(cinematic.transform.position.z, 1.9f, 2.1f); // moveSpeed 2
         Simulation.Run(3f);
-        Assert.InRange(cinematic.transform.position.z, 1.95f, 2.05f);
+        Assert.InRange(cinematic.transform.position.z, 3.95f, 4.05f);
         Assert.Equal(0f, cinematic.transform.position.x);
     }
 

@@ -63,6 +63,24 @@ public class SoundTests : EngineTest
     }
 
     [Fact]
+    public void A1_BackgroundMusicPlaysBeforeTheTracksAndANewLoopOutlivesAFade()
+    {
+        SoundManager sm = null;
+        Simulation.Build(() => (sm = Sounds("m1")).backgroundMusic = Clip("bg", 2f));
+        Simulation.Step();
+        Assert.Equal(("bg", 0), (sm.musicSource.clip.name, Played().Count));
+        Simulation.Run(2.1f);
+        Assert.Equal(new[] { "m1" }, Played());
+        var looped = Get<AudioSource>(sm, "loopedSFXSource");
+        sm.PlayLoopedSFX(2);
+        sm.StopLoopedSFX();
+        Simulation.Run(0.25f);
+        sm.PlayLoopedSFX(2);
+        Simulation.Run(0.5f);
+        Assert.Equal((true, 1f), (looped.isPlaying, looped.volume));
+    }
+
+    [Fact]
     public void A1_AReshuffleNeverRepeatsTheLastTrack()
     {
         for (int seed = 0; seed < 6; seed++)

@@ -214,6 +214,13 @@ public class TutorialTests : EngineTest
         Assert.Equal(-100f, popup.transform.localPosition.y, 3);
         Assert.False(fade.gameObject.activeSelf);
         Assert.Equal(0f, fade.alpha, 3);
+        player.transform.position = Vector3.zero;
+        Simulation.Run(1.1f);
+        player.transform.position = new Vector3(100, 0, 0);
+        Simulation.Run(0.3f);
+        player.transform.position = Vector3.zero; // back before the hide ends
+        Simulation.Run(1.5f);
+        Assert.True(popup.activeSelf && fade.gameObject.activeSelf && fade.alpha > 0.99f);
     }
 
     [Fact]

@@ -79,5 +79,10 @@ public class WorldTests : EngineTest
         Simulation.Run(1f);
         Assert.False(fader.DoFade);
         Assert.Equal(1f, wall.GetComponent<Renderer>().material.color.a, 3);
+        wall.transform.position = new Vector3(0, 0, -5);
+        Simulation.Run(0.1f);
+        Kit.Box("Crate", new Vector3(0, 0, -7)); // now in front of the faded wall
+        Simulation.Run(0.1f);
+        Assert.False(fader.DoFade);
     }
 }

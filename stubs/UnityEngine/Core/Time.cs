@@ -63,6 +63,7 @@ namespace UnityEngine
     {
     }
 
+    [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute
     {
         public TooltipAttribute(string tooltip)
