@@ -13,6 +13,7 @@ public class ShaderPropertyTransition : MonoBehaviour
 
     private Coroutine transitionCoroutine;
     private Coroutine revertCoroutine;
+    private Coroutine valueCoroutine; // transisi _Value yang berjalan di dalam transitionCoroutine
 
     void Start()
     {
@@ -30,6 +31,10 @@ public class ShaderPropertyTransition : MonoBehaviour
         {
             StopCoroutine(transitionCoroutine); // Hentikan coroutine lama jika ada
         }
+        if (valueCoroutine != null)
+        {
+            StopCoroutine(valueCoroutine); // Hentikan transisi _Value dan revert yang menunggu
+        }
         if (revertCoroutine != null)
         {
             StopCoroutine(revertCoroutine); // Hentikan revert yang masih berjalan
@@ -43,6 +48,10 @@ public class ShaderPropertyTransition : MonoBehaviour
         if (transitionCoroutine != null)
         {
             StopCoroutine(transitionCoroutine); // Hentikan coroutine lama jika ada
+        }
+        if (valueCoroutine != null)
+        {
+            StopCoroutine(valueCoroutine); // Hentikan transisi _Value dan revert yang menunggu
         }
         if (revertCoroutine != null)
         {
@@ -74,7 +83,8 @@ public class ShaderPropertyTransition : MonoBehaviour
         Debug.Log("Gradient Transition Complete");
 
         // Setelah _Gradient selesai, mulai transisi pada materialForValue
-        yield return ValueTransitionCoroutine(noRevert); // nested here, so stopping this coroutine stops it too
+        valueCoroutine = StartCoroutine(ValueTransitionCoroutine(noRevert));
+        yield return valueCoroutine;
     }
 
     // Coroutine untuk transisi dari 0 ke 1 pada _Value dan _Emission di materialForValue
