@@ -278,7 +278,7 @@ public class PlayingTests : EngineTest
         Simulation.SetMouseDelta(new Vector2(-System.Math.Sign(drift) * 2f, 0));
         Simulation.Press(KeyCode.W);
         Simulation.Run(0.2f);
-        Assert.Equal(-3f, s.Body.velocity.z, 1);
+        Assert.Equal(-2.9f, s.Body.velocity.z, 1);
         Assert.True(System.Math.Abs(slack.balanceLevel) < System.Math.Abs(before));
         Assert.True(Simulation.RunUntil(() => System.Math.Abs(slack.balanceLevel) >= 2f, 3f));
         Assert.NotEqual(System.Math.Sign(drift), System.Math.Sign(slack.balanceLevel));
@@ -423,6 +423,10 @@ public class PlayingTests : EngineTest
         Tap(KeyCode.Mouse0);
         Assert.True(Simulation.RunUntil(() => s.Seed.transform.position.y < 0.55f, 3f));
         var landed = s.Seed.transform.position - aimed;
+        Assert.InRange(new Vector2(landed.x, landed.z).magnitude, 0f, 0.3f);
+        Simulation.Run(1f);
+        landed = s.Seed.transform.position - aimed;
+        Assert.InRange(s.Move.seedRb.velocity.magnitude, 0f, 0.01f);
         Assert.InRange(new Vector2(landed.x, landed.z).magnitude, 0f, 0.3f);
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the engine's Physics queries and fixed step (plain axis-aligned boxes).
+// Stand-in for the engine's Physics queries and fixed step (plain axis-aligned boxes, default friction).
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -15,6 +15,8 @@ namespace UnityEngine
         // Boxes within both contact offsets (0.01 each by default) count as touching.
         private const float ContactSlop = 0.02f;
         private const int ResolveIterations = 4;
+        // Friction of colliders without a physic material (0.6 dynamic and static, averaged).
+        private const float Friction = 0.6f;
 
         // A pair of colliders, the same whichever comes first, and whether it is a trigger pair.
         private readonly struct PairKey : System.IEquatable<PairKey>
@@ -221,10 +223,14 @@ namespace UnityEngine
                         float rel = Vector3.Dot(ra.velocity - vb, n);
                         if (rel < 0f)
                         {
-                            ra.velocity -= n * (rel * wa);
+                            // Friction takes the sliding speed, at most Friction times the normal speed taken.
+                            Vector3 slide = ra.velocity - vb - n * rel;
+                            float speed = System.Math.Max(slide.magnitude, 1e-6f);
+                            Vector3 dv = n * rel + slide * System.Math.Min(1f, -rel * Friction / speed);
+                            ra.velocity -= dv * wa;
                             if (shared)
                             {
-                                rb.velocity += n * (rel * wb);
+                                rb.velocity += dv * wb;
                             }
                         }
                         moved = true;
