@@ -296,10 +296,10 @@ public class CubeBehavior : MonoBehaviour
 
     void addOutline(GameObject box)
     {
-        Outline outl = box.AddComponent<Outline>();
-        outl.OutlineWidth = 30;
-        outl.OutlineColor = new Color(0.475347f, 0.9245283f, 0.9188482f);
-        outl.OutlineMode = Outline.Mode.OutlineVisible;
+        Outline outline = box.AddComponent<Outline>();
+        outline.OutlineWidth = 30;
+        outline.OutlineColor = new Color(0.475347f, 0.9245283f, 0.9188482f);
+        outline.OutlineMode = Outline.Mode.OutlineVisible;
     }
 
     void removeOutline(GameObject box)

@@ -21,13 +21,12 @@ public class NinjaWarriorXY : MonoBehaviour
         if (other.CompareTag("Player"))
         {
             // Always from the original position; a sequence still running is dropped
-            Vector3 currentPos = originalPosition;
             objectToMove.transform.DOKill();
 
             // Move up first, then move left after a delay, and finally return to original position.
-            objectToMove.transform.DOMoveY(currentPos.y + moveUpDistance, moveDuration).OnComplete(() =>
+            objectToMove.transform.DOMoveY(originalPosition.y + moveUpDistance, moveDuration).OnComplete(() =>
             {
-                objectToMove.transform.DOMoveX(currentPos.x + moveLeftDistance, moveDuration)
+                objectToMove.transform.DOMoveX(originalPosition.x + moveLeftDistance, moveDuration)
                                       .SetDelay(moveDelay)
                                       .OnComplete(() =>
                                       {

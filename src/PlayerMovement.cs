@@ -22,7 +22,7 @@ public class PlayerMovement : MonoBehaviour
     [SerializeField] GameObject armature;
     [SerializeField] GameObject vfx;
 
-    CapsuleCollider collidere;
+    CapsuleCollider capsuleCollider;
 
     public Transform cameraTransform;
     public float _speed = 5f;
@@ -97,7 +97,7 @@ public class PlayerMovement : MonoBehaviour
 
         cameraTransform = GameObject.FindGameObjectWithTag("MainCamera").transform;
 
-        collidere = GetComponent<CapsuleCollider>();
+        capsuleCollider = GetComponent<CapsuleCollider>();
 
         checkPoint = transform.position;
 
@@ -224,7 +224,7 @@ public class PlayerMovement : MonoBehaviour
 
                 if (Input.GetAxis("Mouse ScrollWheel") != 0)
                 {
-                    projectileThrow.force += Input.GetAxis("Mouse ScrollWheel") * 1f;
+                    projectileThrow.force += Input.GetAxis("Mouse ScrollWheel");
                     projectileThrow.force = Mathf.Clamp(projectileThrow.force, 0, projectileThrow.maxForce);
                 }
 
@@ -276,12 +276,12 @@ public class PlayerMovement : MonoBehaviour
 
         if (isUsingInput)
         {
-            collidere.enabled = false;
+            capsuleCollider.enabled = false;
             _rigidbody.isKinematic = true;
         }
         else
         {
-            collidere.enabled = true;
+            capsuleCollider.enabled = true;
         }
     }
 
@@ -358,7 +358,7 @@ public class PlayerMovement : MonoBehaviour
         CheckGroundStatus();
 
         _rigidbody.velocity = new Vector3(moveDirection.x * _speed, _rigidbody.velocity.y, moveDirection.z * _speed);
-        _rigidbody.velocity += (windForce+moveDirection) * 1 * Time.fixedDeltaTime;
+        _rigidbody.velocity += (windForce+moveDirection) * Time.fixedDeltaTime;
     }
 
     public void StopMovement()
@@ -436,7 +436,7 @@ public class PlayerMovement : MonoBehaviour
                 return;
             }
             _rigidbody.velocity = new Vector3(moveDirection.x * _speed, _rigidbody.velocity.y, moveDirection.z * _speed);
-            _rigidbody.velocity += (windForce + moveDirection) * 1 * Time.fixedDeltaTime;
+            _rigidbody.velocity += (windForce + moveDirection) * Time.fixedDeltaTime;
         }
     }
 
@@ -737,11 +737,11 @@ public class PlayerMovement : MonoBehaviour
     // Menambahkan outline pada objek
     private void addOutline(GameObject box)
     {
-        var cb = box.AddComponent<Outline>();
+        var outline = box.AddComponent<Outline>();
         // Mengatur properti Outline sesuai keinginan
-        cb.OutlineWidth = 10.0f; // Lebar outline
-        cb.OutlineColor = new Color(0.475347f, 0.9245283f, 0.9188482f); // Warna outline
-        cb.OutlineMode = Outline.Mode.OutlineVisible; // Mode outline (hanya jika objek terlihat)
+        outline.OutlineWidth = 10.0f; // Lebar outline
+        outline.OutlineColor = new Color(0.475347f, 0.9245283f, 0.9188482f); // Warna outline
+        outline.OutlineMode = Outline.Mode.OutlineVisible; // Mode outline (hanya jika objek terlihat)
     }
 
     // Menghapus outline pada objek
@@ -806,13 +806,13 @@ public class PlayerMovement : MonoBehaviour
         }
     }
 
-    private void LiftTheBoxAndDropTheCurrentBox(GameObject box0, GameObject box1)
+    private void LiftTheBoxAndDropTheCurrentBox(GameObject heldBox, GameObject boxToLift)
     {
-        if(box1.GetComponent<CubeBehavior>()._itemType == ItemType.Lift)
+        if(boxToLift.GetComponent<CubeBehavior>()._itemType == ItemType.Lift)
         {
-            box0.transform.position = box1.transform.position;
-            box0.GetComponent<Rigidbody>().isKinematic = false;
-            LiftTheBox(box1);
+            heldBox.transform.position = boxToLift.transform.position;
+            heldBox.GetComponent<Rigidbody>().isKinematic = false;
+            LiftTheBox(boxToLift);
         }
     }
 
@@ -1047,7 +1047,7 @@ public class PlayerMovement : MonoBehaviour
     private GameObject[] GetSortedByDistance()
     {
         // Posisi referensi pada bidang X-Z
-        Vector2 referencePositionXZ = new Vector2(gameObject.gameObject.transform.position.x, gameObject.gameObject.transform.position.z);
+        Vector2 referencePositionXZ = new Vector2(transform.position.x, transform.position.z);
 
         // Urutkan objek berdasarkan jarak
         var sortedByDistance = _currentObjects
