@@ -26,7 +26,7 @@ public class CamRoy : MonoBehaviour
     {
         if (player != null)
         {
-            Vector3 dir = player.transform.position - transform.position;
+            Vector3 dir = player.position - transform.position;
             Ray ray = new Ray(transform.position, dir);
             RaycastHit hit;
             // If the player is the first hit, nothing blocks the view, so the last remembered

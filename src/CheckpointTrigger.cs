@@ -304,9 +304,9 @@ public class CheckpointTrigger : MonoBehaviour
     private float initialEmissionIntensity;
 
     private SoundManager soundManager;
-    public IEnumerator Activate(float timer1, float timer2)
+    public IEnumerator Activate(float activationDelay, float releaseDelay)
     {
-        yield return new WaitForSeconds(timer1);
+        yield return new WaitForSeconds(activationDelay);
 
         if (hasActivated)
         {
@@ -359,7 +359,7 @@ public class CheckpointTrigger : MonoBehaviour
         }
 
 
-        yield return new WaitForSeconds(timer2);
+        yield return new WaitForSeconds(releaseDelay);
 
 
         playerMovement.staticRB = false;

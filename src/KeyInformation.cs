@@ -53,7 +53,7 @@ public class KeyInformation : MonoBehaviour
             else if (Input.GetKeyUp(parsedKey))
             {
                 // Color
-                kpadRectTransform.GetComponent<Image>().DOColor(new Color(1, 1, 1, 1), 0.2f);
+                kpadRectTransform.GetComponent<Image>().DOColor(Color.white, 0.2f);
 
                 // Move
                 kpadRectTransform.DOLocalMoveY(0.1374f, 0.5f);

@@ -245,28 +245,28 @@ public class SoundManager : MonoBehaviour
          int min = 0;
          int max = musicClip.Length - 1;
 
-        int[] newArray = Enumerable.Range(min, max - min + 1).OrderBy(x => Random.value).ToArray();
+        int[] shuffledIndices = Enumerable.Range(min, max - min + 1).OrderBy(x => Random.value).ToArray();
 
-        Debug.Log(string.Join(", ", newArray));
+        Debug.Log(string.Join(", ", shuffledIndices));
 
         AudioClip[] newOrder = new AudioClip[musicClip.Length];
 
         // Iterate over the indices and assign elements
         for (int i = 0; i < musicClip.Length; i++)
         {
-            if (musicClip[newArray[0]].name != lastNameAudioclip && lastNameAudioclip!="None")
+            if (musicClip[shuffledIndices[0]].name != lastNameAudioclip && lastNameAudioclip!="None")
             {
-                newOrder[i] = musicClip[newArray[i]];
+                newOrder[i] = musicClip[shuffledIndices[i]];
             }
             else
             {
                 if(i != musicClip.Length - 1)
                 {
-                    newOrder[i] = musicClip[newArray[i + 1]]; //adding the first one at the end
+                    newOrder[i] = musicClip[shuffledIndices[i + 1]]; //adding the first one at the end
                 }
                 else
                 {
-                    newOrder[i] = musicClip[newArray[0]];
+                    newOrder[i] = musicClip[shuffledIndices[0]];
                 }
             }
         }
